@@ -1,0 +1,36 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the host program (example/) as its own process, with a clean data folder unless one is given.
+public static class HostRun
+{
+    public static string Run(string commands, string dataPath = null)
+    {
+        var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        info.Environment["TANKS_DATA_PATH"] = dataPath ?? NewDataPath();
+        using (var process = Process.Start(info))
+        {
+            process.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
+            process.StandardInput.Close();
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
+        }
+    }
+
+    public static string NewDataPath()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "tanks-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(path);
+        return path;
+    }
+}
