@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 public static class Host
 {
-    public const string FirstScene = "ExampleScene";
+    public const string FirstScene = HangarScene.Name;
     public static bool Quit;
 
     public static void Main()
@@ -24,6 +24,7 @@ public static class Host
             var output = Execute(line);
             if (output.Length > 0) Console.Write(output);
         }
+        if (!Quit) Application.Quit();
     }
 
     public static void Start()
@@ -31,8 +32,8 @@ public static class Host
         Quit = false;
         Application.quitting += () => Quit = true;
         ExampleScenes.Register();
+        HangarScene.Register();
         SceneManager.LoadScene(FirstScene);
-        ScreenController.Show<MainMenuScreen>();
         EngineLoop.Frame();
     }
 
@@ -64,7 +65,7 @@ public static class Host
                 ScreenController.OnBackPressed();
                 return "";
             case "quit":
-                Quit = true;
+                Application.Quit();
                 return "";
             default:
                 return "commands: click <path>, type <path> <text>, wait <seconds>, screen, open <Screen> [scene], back, quit\n";

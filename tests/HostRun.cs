@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -8,6 +9,14 @@ using Xunit;
 // Runs the host program (example/) as its own process, with a clean data folder unless one is given.
 public static class HostRun
 {
+    // No request leaves this machine: the game's fixed addresses go to a closed local port unless a test maps them.
+    [ModuleInitializer]
+    internal static void Offline()
+    {
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TANKS_URL_MAP")))
+            Environment.SetEnvironmentVariable("TANKS_URL_MAP", "https://docs.google.com/=http://127.0.0.1:9/;http://api.dordevel.org/=http://127.0.0.1:9/");
+    }
+
     public static string Run(string commands, string dataPath = null)
     {
         var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))

@@ -55,6 +55,11 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("Application.Quit");
+            foreach (var mb in Lifecycle.behaviours.ToArray())
+            {
+                if (!mb.destroyed) Lifecycle.Call(mb, "OnApplicationQuit");
+            }
+            AndroidJavaClass.SaveBootClock();
             quitting?.Invoke();
         }
 
@@ -195,10 +200,28 @@ namespace UnityEngine
     {
     }
 
-    // Only android.os.SystemClock.elapsedRealtime, answered from the engine clock.
+    // Only android.os.SystemClock.elapsedRealtime, answered from the engine clock. The device is not rebooted
+    // between runs of the program: its boot clock goes on from where the last run quit (kept in the data folder).
     public class AndroidJavaClass : AndroidJavaObject
     {
+        private static long? _bootBase;
         private readonly string _className;
+
+        private static string BootClockFile { get { return Path.Combine(Application.persistentDataPath, "elapsedRealtime"); } }
+
+        private static long ElapsedRealtime
+        {
+            get
+            {
+                if (_bootBase == null) _bootBase = File.Exists(BootClockFile) ? long.Parse(File.ReadAllText(BootClockFile)) : 0;
+                return _bootBase.Value + (long)(Time.realtime_ * 1000);
+            }
+        }
+
+        internal static void SaveBootClock()
+        {
+            File.WriteAllText(BootClockFile, ElapsedRealtime.ToString());
+        }
 
         public AndroidJavaClass(string className)
         {
@@ -209,7 +232,7 @@ namespace UnityEngine
         {
             if (_className == "android.os.SystemClock" && methodName == "elapsedRealtime")
             {
-                return (ReturnType)Convert.ChangeType((long)(Time.realtime_ * 1000), typeof(ReturnType));
+                return (ReturnType)Convert.ChangeType(ElapsedRealtime, typeof(ReturnType));
             }
             throw new NotSupportedException(_className + "." + methodName);
         }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BulletController : MonoBehaviour
+{
+    public enum BulletsType
+    {
+        Bullet,
+        Shell,
+        Rocket
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+//Имя звука для SoundManager.Play
+[Serializable]
+public class SoundName
+{
+    public string Name;
+}

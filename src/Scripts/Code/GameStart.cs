@@ -1,0 +1,16 @@
+using UnityEngine;
+
+//Запуск игры: объект сцены ангара, инициализирует системы до остальных скриптов
+public class GameStart : MonoBehaviour
+{
+    void Awake()
+    {
+        SynchronizedTime.Init();
+        StaticData.Load();
+        PlayerStatsCounter.Init();
+        WeaponList.Init();
+        Debug.Log("Player " + StaticData.PlayerParams.Name + ", level " + StaticData.PlayerParams.Level +
+                  ", tank " + StaticData.PlayerParams.TankID + ", money " + PlayerInfo.Get(PlayerInfo.Param.Money) +
+                  ", time " + SynchronizedTime.Time.ToString("u") + ", days played " + SynchronizedTime.DaysPlayed);
+    }
+}
