@@ -9,6 +9,7 @@ public class GameStart : MonoBehaviour
         StaticData.Load();
         PlayerStatsCounter.Init();
         WeaponList.Init();
+        DataBasePing.Init();
         Debug.Log("Player " + StaticData.PlayerParams.Name + ", level " + StaticData.PlayerParams.Level +
                   ", tank " + StaticData.PlayerParams.TankID + ", money " + PlayerInfo.Get(PlayerInfo.Param.Money) +
                   ", time " + SynchronizedTime.Time.ToString("u") + ", days played " + SynchronizedTime.DaysPlayed);
