@@ -16,6 +16,15 @@ public static partial class HangarScene
     {
         new GameObject("GameStart").AddComponent<GameStart>();
         Ui.CameraAndEvents();
+        var camera = Object.FindObjectOfType<Camera>().gameObject.AddComponent<HungarCamera>();
+        camera.Positions = new Transform[3];
+        foreach (HungarCamera.CameraPositionType type in System.Enum.GetValues(typeof(HungarCamera.CameraPositionType)))
+        {
+            var point = new GameObject("Camera" + type).transform;
+            point.position = new Vector3((int)type == 1 ? 5 : 0, (int)type == 2 ? 5 : 1, -10);
+            camera.Positions[(int)type] = point;
+        }
+        camera.transform.position = camera.Positions[0].position;
         var canvas = Ui.Canvas("Canvas");
         BuildWidgets(canvas);
         BuildClans(canvas);

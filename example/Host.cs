@@ -33,6 +33,7 @@ public static class Host
         Application.quitting += () => Quit = true;
         ExampleScenes.Register();
         HangarScene.Register();
+        BattleScene.Register();
         SceneManager.LoadScene(FirstScene);
         EngineLoop.Frame();
     }
@@ -61,6 +62,9 @@ public static class Host
                 typeof(ScreenController).GetMethod("Show").MakeGenericMethod(type)
                     .Invoke(null, new object[] { null, parts.Length > 2 ? parts[2] : null });
                 return "";
+            case "scene":
+                SceneManager.LoadScene(parts[1]);
+                return "";
             case "back":
                 ScreenController.OnBackPressed();
                 return "";
@@ -68,7 +72,7 @@ public static class Host
                 Application.Quit();
                 return "";
             default:
-                return "commands: click <path>, type <path> <text>, wait <seconds>, screen, open <Screen> [scene], back, quit\n";
+                return "commands: click <path>, type <path> <text>, wait <seconds>, screen, open <Screen> [scene], scene <name>, back, quit\n";
         }
     }
 
