@@ -21,8 +21,15 @@ public static class Host
         string line;
         while (!Quit && (line = Console.ReadLine()) != null)
         {
-            var output = Execute(line);
-            if (output.Length > 0) Console.Write(output);
+            try
+            {
+                var output = Execute(line);
+                if (output.Length > 0) Console.Write(output);
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e.InnerException ?? e);
+            }
         }
         if (!Quit) Application.Quit();
     }

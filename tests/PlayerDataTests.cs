@@ -92,6 +92,7 @@ public class PlayerDataTests
         StaticData.PlayerParams.Level = 7;
         StaticData.PlayerParams.TankID = 3;
         StaticData.Technologies[3] = new[] { 2, 0, 0, 1, 0 };
+        StaticData.TanksEquipment[3] = new[] { 0, 0, 0 };
         StaticData.TechnologyDelivery = new ValueTriple<int, long, int>(1, 42L, 3);
         StaticData.Save();
         PlayerInfo.Set(PlayerInfo.Param.Money, 1234);

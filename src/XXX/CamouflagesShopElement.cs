@@ -48,7 +48,7 @@ public class CamouflagesShopElement : MonoBehaviour
     var equiped = false;
     switch (decal.Place)
     {
-      case Decal.DecalPlace.Top:
+      case Decal.DecalPlace.Head:
         if (StaticData.PlayerParams.EquipedCards[1] == decal.ID)
           equiped = true;
         break;
@@ -155,7 +155,7 @@ public class CamouflagesShopElement : MonoBehaviour
         bought = StaticData.BoughtDecals.Contains(decal.ID);
         switch (decal.Place)
         {
-          case Decal.DecalPlace.Top:
+          case Decal.DecalPlace.Head:
             equip[1] = decal.ID;
             break;
           case Decal.DecalPlace.Side:
@@ -186,7 +186,7 @@ public class CamouflagesShopElement : MonoBehaviour
       case CamouflagesShopWindow.PlaceType.Decal:
         switch (decal.Place)
         {
-          case Decal.DecalPlace.Top:
+          case Decal.DecalPlace.Head:
             StaticData.TanksEquipment[StaticData.PlayerParams.TankID][1] = decal.ID;
             break;
           case Decal.DecalPlace.Side:

@@ -105,7 +105,7 @@ public class CamouflagesShopWindow : AbstractScreen
     var cardIndex = 0; 
     for (int i = 0; i < list.Length; i++)
     {
-      if (list[i].Place == Decal.DecalPlace.Top)
+      if (list[i].Place == Decal.DecalPlace.Head)
         cardIndex = 1;
       else
         cardIndex = 2;

@@ -15,7 +15,7 @@ namespace UnityEngine
 
         public static void LogError(object message)
         {
-            Console.WriteLine("ERROR: " + message);
+            Console.WriteLine("Error: " + message);
         }
     }
 
@@ -194,6 +194,17 @@ namespace UnityEngine
             var local = position - transform.position;
             return new Vector3(pixelWidth / 2f + local.x, pixelHeight / 2f + local.y, Vector3.Dot(local, transform.forward));
         }
+    }
+
+    public enum ShadowResolution { Low, Medium, High, VeryHigh }
+
+    public static class QualitySettings
+    {
+        public static float lodBias { get; set; } = 1f;
+        public static int masterTextureLimit { get; set; }
+        public static float shadowDistance { get; set; } = 50f;
+        public static ShadowResolution shadowResolution { get; set; } = ShadowResolution.High;
+        public static float resolutionScalingFixedDPIFactor { get; set; } = 1f;
     }
 
     public class AndroidJavaObject

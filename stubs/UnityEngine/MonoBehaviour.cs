@@ -110,7 +110,19 @@ namespace UnityEngine
                     _wait = null;
                 }
                 var top = _stack.Peek();
-                if (!top.MoveNext())
+                bool next;
+                try
+                {
+                    next = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
+                    finished = true;
+                    _owner.coroutines.Remove(this);
+                    return;
+                }
+                if (!next)
                 {
                     _stack.Pop();
                     if (_stack.Count == 0)
@@ -213,14 +225,21 @@ namespace UnityEngine
                 {
                     if (inv.Key > Time.time || !mb.isActiveAndEnabled) continue;
                     mb.invokes.Remove(inv);
-                    Lifecycle.FindMethod(mb.GetType(), inv.Value).Invoke(mb, null);
+                    Lifecycle.Call(mb, inv.Value);
                 }
             }
             foreach (var mb in list)
             {
                 if (mb.isActiveAndEnabled) Lifecycle.Call(mb, "LateUpdate");
             }
-            AfterUpdate?.Invoke();
+            try
+            {
+                AfterUpdate?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+            }
             Lifecycle.behaviours.RemoveAll(b => b.destroyed);
         }
     }
@@ -254,7 +273,8 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                // As in Unity: a script's exception is logged and the frame goes on
+                Debug.LogError(e.InnerException);
             }
         }
 

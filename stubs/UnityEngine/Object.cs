@@ -14,7 +14,15 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
         [NonSerialized] private string _name;
 
-        public string name { get { return _name; } set { _name = value; } }
+        public string name
+        {
+            get { return this is Component c && c.gameObject != null ? c.gameObject.name : _name; }
+            set
+            {
+                if (this is Component c && c.gameObject != null) c.gameObject.name = value;
+                else _name = value;
+            }
+        }
 
         public static bool operator ==(Object x, Object y)
         {
@@ -188,7 +196,6 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (c is Transform t) _transform = t;
             if (c is MonoBehaviour mb) Lifecycle.behaviours.Add(mb);

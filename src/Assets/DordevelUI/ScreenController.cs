@@ -67,9 +67,8 @@ namespace Dordevel.UI
 
         public static void GoBack()
         {
-            if (_history.Count < 2) return;
-
             var top = Current;
+            if (top == null || (_history.Count < 2 && (top.Screen == null || !top.Screen.IsPopup()))) return;
             _history.RemoveAt(_history.Count - 1);
 
             if (top.Screen != null && top.Screen.IsPopup())

@@ -1,3 +1,4 @@
+using Dordevel.UI;
 using UnityEngine;
 
 //Запуск игры: объект сцены ангара, инициализирует системы до остальных скриптов
@@ -13,5 +14,11 @@ public class GameStart : MonoBehaviour
         Debug.Log("Player " + StaticData.PlayerParams.Name + ", level " + StaticData.PlayerParams.Level +
                   ", tank " + StaticData.PlayerParams.TankID + ", money " + PlayerInfo.Get(PlayerInfo.Param.Money) +
                   ", time " + SynchronizedTime.Time.ToString("u") + ", days played " + SynchronizedTime.DaysPlayed);
+    }
+
+    void Start()
+    {
+        ScreenController.Init<TechnoWindow>();
+        FindObjectOfType<ExperienceWindow>(true).Init();
     }
 }

@@ -113,8 +113,8 @@ public class MissionInfoPanel : MonoBehaviour
 			_infoStrings[count++].Show(
 				Localizator.s(_worldMissionController.Targets[i].Description)
 				+ ": " + _worldMissionController.Targets[i].Target.Count(x => !x.isActive) + "/" + _worldMissionController.Targets[i].Target.Length, 
-				_worldMissionController.Targets[i].TargetAction == WorldMissionController.Target.TargetType.Run ? RedPoint : GreenPoint,
-				_worldMissionController.Targets[i].TargetAction == WorldMissionController.Target.TargetType.Run ? Color.red : Color.white);
+				_worldMissionController.Targets[i].TargetAction == WorldMissionController.MissionTarget.ActionType.Destroy ? RedPoint : GreenPoint,
+				_worldMissionController.Targets[i].TargetAction == WorldMissionController.MissionTarget.ActionType.Destroy ? Color.red : Color.white);
 		}
 		if (_worldMissionController.SecondaryTargets != null && _worldMissionController.SecondaryTargets.Length > 0)
 		{
@@ -124,7 +124,7 @@ public class MissionInfoPanel : MonoBehaviour
 				_infoStrings[count++].Show(
 				Localizator.s(_worldMissionController.SecondaryTargets[i].Description)
 				+ ": " + _worldMissionController.SecondaryTargets[i].Target.Count(x => !x.isActive) + "/" + _worldMissionController.SecondaryTargets[i].Target.Length,
-					_worldMissionController.SecondaryTargets[i].TargetAction == WorldMissionController.Target.TargetType.Run ? OrangePoint: GreenPoint,
+					_worldMissionController.SecondaryTargets[i].TargetAction == WorldMissionController.MissionTarget.ActionType.Destroy ? OrangePoint: GreenPoint,
 					Color.white);
 			}
 		}

@@ -53,6 +53,7 @@ namespace FightUI
 
 		public void Init(WorldController worldController, Transform cameraTransform)
 		{
+			instance = this;
 			TopPanel.transform.parent.SetParent(null);
 			FadeCanvasGroup.alpha = 0;
 			FadeCanvasGroup.DOFade(1f, 1f);

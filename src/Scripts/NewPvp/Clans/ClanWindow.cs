@@ -57,8 +57,8 @@ public class ClanWindow : AbstractScreen
     {
         base.Init();
 
-        playerRows = rowsParent.GetComponentsInChildren<LeaderboardPlayerWithButton>().ToList();
-        clanRows = rowsParent.GetComponentsInChildren<ClanRow>().ToList();
+        playerRows = rowsParent.GetComponentsInChildren<LeaderboardPlayerWithButton>(true).ToList();
+        clanRows = rowsParent.GetComponentsInChildren<ClanRow>(true).ToList();
 
         searchField.OnTextUpdate.AddListener(RefreshClans);
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Dordevel.Common;
 using Dordevel.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,5 @@
+//Обучение на полигоне: идёт ли оно сейчас
+public static class PolygonTutorial
+{
+    public static bool isActive { get; private set; }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//Модель оружия на танке: точка выстрела
+public class WeaponObject : MonoBehaviour
+{
+    public Transform FirePoint;
+}
