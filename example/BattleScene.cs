@@ -18,8 +18,10 @@ public static partial class BattleScene
         var canvas = Ui.Canvas("Canvas");
         BuildBattle(canvas);
         BuildBattleTutorials(canvas);
+        BuildBattleBots(canvas);
     }
 
     static partial void BuildBattle(Transform canvas);
     static partial void BuildBattleTutorials(Transform canvas);
+    static partial void BuildBattleBots(Transform canvas);
 }

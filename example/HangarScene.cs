@@ -32,6 +32,8 @@ public static partial class HangarScene
         BuildShop(canvas);
         BuildExperience(canvas);
         BuildTutorials(canvas);
+        BuildSocial(canvas);
+        BuildRemoteParams(canvas);
     }
 
     static partial void BuildWidgets(Transform canvas);
@@ -40,4 +42,6 @@ public static partial class HangarScene
     static partial void BuildShop(Transform canvas);
     static partial void BuildExperience(Transform canvas);
     static partial void BuildTutorials(Transform canvas);
+    static partial void BuildSocial(Transform canvas);
+    static partial void BuildRemoteParams(Transform canvas);
 }

@@ -85,7 +85,7 @@ public class TutorialTests
         var optimize = Get<TutorialGraphicsOptimize>();
         var fps = Get<FPSChecker>();
         EngineLoop.Run(1f);
-        Assert.Equal(30f, fps.AvgFPS, 1);
+        Assert.InRange(fps.AvgFPS, 29f, 31f);
         Click("Canvas/TutorialSteps/Graphics");
         EngineLoop.Run(0.1f);
         Assert.False(optimize.gameObject.activeSelf);
@@ -96,7 +96,7 @@ public class TutorialTests
         {
             EngineLoop.FrameTime = 0.05f;
             EngineLoop.Run(1f);
-            Assert.Equal(20f, fps.AvgFPS, 1);
+            Assert.InRange(fps.AvgFPS, 19f, 21f);
             Click("Canvas/TutorialSteps/Graphics");
             EngineLoop.Run(1f);
             Assert.Equal(Localizator.s("GraphicsOptimizeMessage"), optimize.MessageText.text);

@@ -50,6 +50,12 @@ namespace UnityEngine
                 .Where(a => a != null).ToArray();
         }
 
+        // The loaded assets of that type (src needs no scene objects from it).
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            return _cache.Values.Where(type.IsInstanceOfType).ToArray();
+        }
+
         private static string Key(string path, Type type)
         {
             return type.Name + ":" + path.Replace("//", "/");

@@ -9,8 +9,10 @@ public class GameStart : MonoBehaviour
         SynchronizedTime.Init();
         StaticData.Load();
         PlayerStatsCounter.Init();
+        BotDifficulty.Init();
         WeaponList.Init();
         DataBasePing.Init();
+        AmplitudeParams.SetParams();
         Debug.Log("Player " + StaticData.PlayerParams.Name + ", level " + StaticData.PlayerParams.Level +
                   ", tank " + StaticData.PlayerParams.TankID + ", money " + PlayerInfo.Get(PlayerInfo.Param.Money) +
                   ", time " + SynchronizedTime.Time.ToString("u") + ", days played " + SynchronizedTime.DaysPlayed);

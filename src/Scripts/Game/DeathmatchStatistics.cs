@@ -35,7 +35,8 @@ public static class DeathmatchStatistics
     //Очки игрока в секунду с начала боя
     public static float GetScoreToSecond()
     {
-        return GetValue(WorldController.PlayerMachine, StatParamType.Score) / (Time.time - _startTime);
+        float time = Time.time - _startTime;
+        return time > 0f ? GetValue(WorldController.PlayerMachine, StatParamType.Score) / time : 0f;
     }
 
     public static void ShowInfo()

@@ -7,10 +7,15 @@ public class GameController : MonoBehaviour
 
     public static bool isGame { get; private set; }
 
+    private float _kills;
+    private float _deaths;
+
     void Awake()
     {
         instance = this;
         isGame = true;
+        _kills = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill);
+        _deaths = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death);
     }
 
     void OnDestroy()
@@ -22,5 +27,7 @@ public class GameController : MonoBehaviour
     {
         isGame = false;
         Debug.Log("GameOver " + message);
+        BotDifficulty.UpdateMatchHistory((int)(PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill) - _kills),
+            (int)(PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death) - _deaths));
     }
 }

@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-//Мир сцены: свет; в бою - машина игрока, дуэлянты, точка старта и контроллер игры, на старте запускает интерфейс боя
+//Мир сцены: свет; в бою - машина игрока, дуэлянты, точка старта и контроллер игры, на старте запускает интерфейс боя и сложность ботов-дуэлянтов
 public class WorldController : MonoBehaviour
 {
     [Serializable]
     public class TankDuelist
     {
         public MapActiveObject MapActiveObject;
+        public BotDifficultyParams Difficulty;
     }
 
     public Light Light;
@@ -33,6 +34,11 @@ public class WorldController : MonoBehaviour
     void Start()
     {
         if (FightUI != null)
+        {
             FightUI.Init(this, CameraTransform);
+            var bots = BotDifficulty.InitializeBotDifficulty(Duelists.Count);
+            for (int i = 0; i < Duelists.Count; i++)
+                Duelists[i].Difficulty = bots[i];
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -110,7 +111,7 @@ namespace Dordevel
             return JsonSerializer.Deserialize<T>(bytes, JsonOptions);
         }
 
-        //Как BinaryFormatter: только поля, объекты движка не сериализуются
+        //Как BinaryFormatter: только поля, объект движка сам не сериализуется; поле-ссылка на ассет хранит имя ассета
         private static void FieldsOnly(JsonTypeInfo info)
         {
             if (typeof(UnityEngine.Object).IsAssignableFrom(info.Type))
@@ -118,8 +119,19 @@ namespace Dordevel
             if (info.Kind != JsonTypeInfoKind.Object) return;
             for (int i = info.Properties.Count - 1; i >= 0; i--)
             {
-                if (!(info.Properties[i].AttributeProvider is FieldInfo)) info.Properties.RemoveAt(i);
+                var field = info.Properties[i].AttributeProvider as FieldInfo;
+                if (field == null) info.Properties.RemoveAt(i);
+                else if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType)) info.Properties[i] = AssetName(info, field);
             }
+        }
+
+        //Ассет восстанавливается по имени из загруженных (иконки из конфига, загруженного до кэша)
+        private static JsonPropertyInfo AssetName(JsonTypeInfo info, FieldInfo field)
+        {
+            var property = info.CreateJsonPropertyInfo(typeof(string), field.Name);
+            property.Get = obj => { var asset = (UnityEngine.Object)field.GetValue(obj); return asset != null ? asset.name : null; };
+            property.Set = (obj, name) => field.SetValue(obj, Resources.FindObjectsOfTypeAll(field.FieldType).FirstOrDefault(a => a.name == (string)name));
+            return property;
         }
 
         private static string PrefsKey(string key, bool secure)

@@ -61,6 +61,7 @@ public class ExperienceWindow : MonoBehaviour {
             {
                 PlayerInfo.Add(PlayerInfo.Param.Experience, -_expToLevel);
                 StaticData.PlayerParams.Level++;
+                AmplitudeParams.RefreshLevel();
                 _expToLevel = Constants.ExpToLevel(StaticData.PlayerParams.Level + 1);
 
                 PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.LevelGained, 1);
@@ -95,6 +96,7 @@ public class ExperienceWindow : MonoBehaviour {
             {
                 //level up!
                 StaticData.PlayerParams.Level++;
+                AmplitudeParams.RefreshLevel();
                 PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.LevelGained, 1);
 
                 StartStarWaveSequence(StaticData.PlayerParams.Level);

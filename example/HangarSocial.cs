@@ -1,0 +1,22 @@
+// The hangar's social group button: the VK group for Russian players, the Facebook one for the others.
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class HangarScene
+{
+    static partial void BuildSocial(Transform canvas)
+    {
+        void Serialized(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        var social = Ui.Object("VKButton", canvas, typeof(Image), typeof(Button), typeof(VKButton)).GetComponent<VKButton>();
+        social.transform.localPosition = new Vector3(580, -300, 0);
+        social.GetComponent<Button>().onClick.AddListener(social.ShowVKGroup);
+        Serialized(social, "iconImage", Ui.Add<Image>("Icon", social.transform));
+        Serialized(social, "vkIcon", Resources.Load<Sprite>("Icons/Social/VK"));
+        Serialized(social, "fbIcon", Resources.Load<Sprite>("Icons/Social/Facebook"));
+    }
+}
