@@ -231,8 +231,7 @@ public static partial class BattleScene
         var warning = Ui.Object("HitWarning", null, typeof(HitWarning));
         foreach (var side in new[] { "top", "bottom", "left", "right" })
         {
-            typeof(HitWarning).GetField(side, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(warning.GetComponent<HitWarning>(), Ui.Add<Image>(char.ToUpper(side[0]) + side.Substring(1), warning.transform));
+            Ui.Serialized(warning.GetComponent<HitWarning>(), side, Ui.Add<Image>(char.ToUpper(side[0]) + side.Substring(1), warning.transform));
         }
         return warning;
     }
@@ -244,8 +243,7 @@ public static partial class BattleScene
         message.ShowType = message.HideType = ElementAnimator.HideSideType.Scale;
         message.MessageText = Ui.Text("MessageText", message.transform, "");
         message.SecondText = Ui.Text("SecondText", message.transform, "");
-        typeof(MissionMessage).GetField("tutorialMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(root.GetComponent<MissionMessage>(), message);
+        Ui.Serialized(root.GetComponent<MissionMessage>(), "tutorialMessage", message);
         return root;
     }
 }

@@ -18,6 +18,12 @@ public static class Ui
         return go;
     }
 
+    // A [SerializeField] private field, as the inspector sets it.
+    public static void Serialized(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
     public static T Add<T>(string name, Transform parent) where T : Component
     {
         return Object(name, parent, typeof(T)).GetComponent<T>();

@@ -13,47 +13,47 @@ public static partial class HangarScene
         Resources.RegisterPrefab("Prefab/CreateClanPopup", CreateClanPopupPrefab);
 
         var window = Ui.Screen<ClanWindow>(canvas, ElementAnimator.HideSideType.MoveRight);
-        SetClanField(window, "clansTab", ClanButton("ClansTab", window.transform, "CLANS", () => window.Show(1)));
-        SetClanField(window, "membersTab", ClanButton("MembersTab", window.transform, "MEMBERS", () => window.Show(2)));
-        SetClanField(window, "createTab", ClanButton("CreateTab", window.transform, "CREATE", window.CreateClan));
-        SetClanField(window, "message", Ui.Text("Message", window.transform, ""));
-        SetClanField(window, "connectiongDots", Ui.Text("ConnectingDots", window.transform, "...").gameObject);
+        Ui.Serialized(window, "clansTab", ClanButton("ClansTab", window.transform, "CLANS", () => window.Show(1)));
+        Ui.Serialized(window, "membersTab", ClanButton("MembersTab", window.transform, "MEMBERS", () => window.Show(2)));
+        Ui.Serialized(window, "createTab", ClanButton("CreateTab", window.transform, "CREATE", window.CreateClan));
+        Ui.Serialized(window, "message", Ui.Text("Message", window.transform, ""));
+        Ui.Serialized(window, "connectiongDots", Ui.Text("ConnectingDots", window.transform, "...").gameObject);
 
         var search = Ui.Add<ClanSearchField>("SearchField", window.transform);
         var input = Ui.Add<InputField>("InputField", search.transform);
         input.onValueChanged.AddListener(text => search.TextUpdate());
-        SetClanField(search, "inputField", input);
-        SetClanField(window, "searchField", search);
+        Ui.Serialized(search, "inputField", input);
+        Ui.Serialized(window, "searchField", search);
 
         var nameField = Ui.Add<ClanNameField>("ClanNameField", window.transform);
-        SetClanField(nameField, "name", Ui.Text("Name", nameField.transform, ""));
-        SetClanField(nameField, "score", Ui.Text("Score", nameField.transform, ""));
-        SetClanField(window, "clanNameField", nameField);
+        Ui.Serialized(nameField, "name", Ui.Text("Name", nameField.transform, ""));
+        Ui.Serialized(nameField, "score", Ui.Text("Score", nameField.transform, ""));
+        Ui.Serialized(window, "clanNameField", nameField);
 
         var joinField = Ui.Add<ClanJoinField>("ClanJoinField", window.transform);
         var joinButton = ClanButton("Button", joinField.transform, "", null);
-        SetClanField(joinField, "button", joinButton);
-        SetClanField(joinField, "buttonText", joinButton.GetComponentInChildren<Text>());
-        SetClanField(window, "clanJoinField", joinField);
+        Ui.Serialized(joinField, "button", joinButton);
+        Ui.Serialized(joinField, "buttonText", joinButton.GetComponentInChildren<Text>());
+        Ui.Serialized(window, "clanJoinField", joinField);
 
-        SetClanField(window, "defaultFieldColor", Color.white);
-        SetClanField(window, "selectedFieldColor", new Color(1f, 0.85f, 0.4f));
+        Ui.Serialized(window, "defaultFieldColor", Color.white);
+        Ui.Serialized(window, "selectedFieldColor", new Color(1f, 0.85f, 0.4f));
 
         var rows = Ui.Object("Rows", window.transform).transform;
-        SetClanField(window, "rowsParent", rows);
-        SetClanField(window, "selectBorder", Ui.Add<Image>("SelectBorder", rows).transform);
+        Ui.Serialized(window, "rowsParent", rows);
+        Ui.Serialized(window, "selectBorder", Ui.Add<Image>("SelectBorder", rows).transform);
 
         var clanRow = Ui.Object("ClanRow", rows, typeof(Image), typeof(Button), typeof(ClanRow)).GetComponent<ClanRow>();
         clanRow.GetComponent<Button>().onClick.AddListener(clanRow.Click);
         foreach (var field in new[] { "place", "name", "members", "exp" })
-            SetClanField(clanRow, field, Ui.Text(char.ToUpper(field[0]) + field.Substring(1), clanRow.transform, ""));
+            Ui.Serialized(clanRow, field, Ui.Text(char.ToUpper(field[0]) + field.Substring(1), clanRow.transform, ""));
 
         var playerRow = Ui.Object("PlayerRow", rows, typeof(Image), typeof(LeaderboardPlayerWithButton)).GetComponent<LeaderboardPlayerWithButton>();
         foreach (var field in new[] { "place", "name", "score" })
-            SetClanField(playerRow, field, Ui.Text(char.ToUpper(field[0]) + field.Substring(1), playerRow.transform, ""));
+            Ui.Serialized(playerRow, field, Ui.Text(char.ToUpper(field[0]) + field.Substring(1), playerRow.transform, ""));
         var kick = Ui.Button("Button", playerRow.transform, "", playerRow.Click);
-        SetClanField(playerRow, "button", kick.gameObject);
-        SetClanField(playerRow, "buttonText", kick.GetComponentInChildren<Text>());
+        Ui.Serialized(playerRow, "button", kick.gameObject);
+        Ui.Serialized(playerRow, "buttonText", kick.GetComponentInChildren<Text>());
     }
 
     private static GameObject CreateClanPopupPrefab()
@@ -65,9 +65,9 @@ public static partial class HangarScene
         var input = Ui.Add<InputField>("InputField", root);
         input.onValueChanged.AddListener((UnityAction<string>)Delegate.CreateDelegate(typeof(UnityAction<string>), popup,
             typeof(HangarScene).GetMethod(nameof(ClanNameChanged), BindingFlags.NonPublic | BindingFlags.Static)));
-        SetClanField(popup, "inputField", input);
-        SetClanField(popup, "priceText", Ui.Text("Price", root, ""));
-        SetClanField(popup, "createButton", ClanButton("CreateButton", root, "CREATE", popup.Create));
+        Ui.Serialized(popup, "inputField", input);
+        Ui.Serialized(popup, "priceText", Ui.Text("Price", root, ""));
+        Ui.Serialized(popup, "createButton", ClanButton("CreateButton", root, "CREATE", popup.Create));
         Ui.Button("CloseButton", root, "Close", popup.Hide);
         return root.gameObject;
     }
@@ -89,8 +89,4 @@ public static partial class HangarScene
         return button;
     }
 
-    private static void SetClanField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
 }

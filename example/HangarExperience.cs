@@ -1,5 +1,4 @@
 // The hangar's level bar, experience counter, rate-us prompt, fuel indicator and fuel window; the level-up window prefab.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,11 +6,6 @@ public static partial class HangarScene
 {
     static partial void BuildExperience(Transform canvas)
     {
-        void Serialized(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         var bar = Ui.Object("LevelBar", canvas).transform;
         bar.localPosition = new Vector3(-500, 320, 0);
         var experience = Ui.Add<ExperienceWindow>("ExperienceWindow", canvas);
@@ -30,7 +24,7 @@ public static partial class HangarScene
         }
 
         var rateUs = Ui.Add<RateUsWindow>("RateUsWindow", canvas);
-        Serialized(rateUs, "storeUrl", "https://play.google.com/store/apps/details?id=com.dordevel.tanks");
+        Ui.Serialized(rateUs, "storeUrl", "https://play.google.com/store/apps/details?id=com.dordevel.tanks");
         Ui.Text("Title", rateUs.transform, "Rate us");
         Ui.Text("Message", rateUs.transform, "Do you like the game? Rate it in the store!");
         Ui.Button("RateButton", rateUs.transform, "Rate", rateUs.Rate);
@@ -49,10 +43,10 @@ public static partial class HangarScene
         var fuelCenter = Ui.Add<Image>("FuelCenter", fuel.transform);
         fuelCenter.sprite = Resources.Load<Sprite>("Icons/Fuel");
         fuelCenter.color = fuelFill.color;
-        Serialized(fuel, "fuelFill", fuelFill);
-        Serialized(fuel, "premFill", premFill);
-        Serialized(fuel, "FuelCenter", fuelCenter);
-        Serialized(fuel, "fuelPosition", fuelPosition);
+        Ui.Serialized(fuel, "fuelFill", fuelFill);
+        Ui.Serialized(fuel, "premFill", premFill);
+        Ui.Serialized(fuel, "FuelCenter", fuelCenter);
+        Ui.Serialized(fuel, "fuelPosition", fuelPosition);
 
         var fuelWindow = Ui.Screen<FuelInfoWindow>(canvas, ElementAnimator.HideSideType.Scale);
         Ui.Text("Title", fuelWindow.transform, "Fuel");

@@ -1,6 +1,5 @@
 // The hangar's camouflage and decal shop: the world light, the hangar tank with its skin, the tank's screen
 // (TankShopWindow, whose CurrentTank it is) and the shop window with its tabs and element template.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -16,12 +15,12 @@ public static partial class HangarScene
         var body = new GameObject("Body");
         body.transform.SetParent(skin.transform, false);
         body.AddComponent<Renderer>().sharedMaterial = baseMaterial;
-        SetShopField(skin, "baseMaterial", baseMaterial);
-        SetShopField(skin, "defaultTexture", Resources.Load<Texture>("Camouflages/Standard"));
+        Ui.Serialized(skin, "baseMaterial", baseMaterial);
+        Ui.Serialized(skin, "defaultTexture", Resources.Load<Texture>("Camouflages/Standard"));
 
         var tankWindow = Ui.Screen<TankShopWindow>(canvas, ElementAnimator.HideSideType.Alpha);
         Ui.Text("Title", tankWindow.transform, "Tank");
-        SetShopField(tankWindow, "tank", skin);
+        Ui.Serialized(tankWindow, "tank", skin);
 
         var window = Ui.Screen<CamouflagesShopWindow>(canvas, ElementAnimator.HideSideType.MoveBottom);
         var tabs = Ui.Object("Tabs", window.transform).transform;
@@ -31,22 +30,22 @@ public static partial class HangarScene
         var element = Ui.Object("Element", elements, typeof(Image), typeof(Button), typeof(CamouflagesShopElement)).GetComponent<CamouflagesShopElement>();
         ((RectTransform)element.transform).sizeDelta = new Vector2(200, 150);
         element.GetComponent<Button>().onClick.AddListener(element.Select);
-        SetShopField(element, "image", Ui.Add<RawImage>("Image", element.transform));
+        Ui.Serialized(element, "image", Ui.Add<RawImage>("Image", element.transform));
         var selector = Ui.Add<Image>("Selector", element.transform);
-        SetShopField(element, "title", Ui.Text("Title", element.transform, ""));
+        Ui.Serialized(element, "title", Ui.Text("Title", element.transform, ""));
         var lockShadow = Ui.Object("LockShadow", element.transform, typeof(Image));
-        SetShopField(element, "lockShadow", lockShadow);
-        SetShopField(element, "lockText", Ui.Text("LockText", lockShadow.transform, ""));
-        SetShopField(element, "lockText2", Ui.Text("LockText2", lockShadow.transform, ""));
-        SetShopField(element, "bottomShadeow", Ui.Object("BottomShadow", element.transform, typeof(Image)));
+        Ui.Serialized(element, "lockShadow", lockShadow);
+        Ui.Serialized(element, "lockText", Ui.Text("LockText", lockShadow.transform, ""));
+        Ui.Serialized(element, "lockText2", Ui.Text("LockText2", lockShadow.transform, ""));
+        Ui.Serialized(element, "bottomShadeow", Ui.Object("BottomShadow", element.transform, typeof(Image)));
         var buy = Ui.Button("BuyButton", element.transform, null, element.Buy);
-        SetShopField(element, "buyButton", buy.gameObject);
-        SetShopField(element, "buyPrice", Ui.Text("Price", buy.transform, ""));
-        SetShopField(element, "buyIcon", Ui.Add<Image>("Icon", buy.transform));
-        SetShopField(element, "installButton", Ui.Button("InstallButton", element.transform, "Install", element.Install).gameObject);
-        SetShopField(window, "elementsParent", elements);
-        SetShopField(window, "elementSelector", selector.transform);
-        SetShopField(window, "tabsParent", tabs);
+        Ui.Serialized(element, "buyButton", buy.gameObject);
+        Ui.Serialized(element, "buyPrice", Ui.Text("Price", buy.transform, ""));
+        Ui.Serialized(element, "buyIcon", Ui.Add<Image>("Icon", buy.transform));
+        Ui.Serialized(element, "installButton", Ui.Button("InstallButton", element.transform, "Install", element.Install).gameObject);
+        Ui.Serialized(window, "elementsParent", elements);
+        Ui.Serialized(window, "elementSelector", selector.transform);
+        Ui.Serialized(window, "tabsParent", tabs);
         Ui.Button("CloseButton", window.transform, "Close", window.OnBackPressed);
     }
 
@@ -58,8 +57,4 @@ public static partial class HangarScene
         tab.OnClick.AddListener(onClick);
     }
 
-    private static void SetShopField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
 }

@@ -1,5 +1,4 @@
 // The hangar's social group button: the VK group for Russian players, the Facebook one for the others.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,16 +6,11 @@ public static partial class HangarScene
 {
     static partial void BuildSocial(Transform canvas)
     {
-        void Serialized(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         var social = Ui.Object("VKButton", canvas, typeof(Image), typeof(Button), typeof(VKButton)).GetComponent<VKButton>();
         social.transform.localPosition = new Vector3(580, -300, 0);
         social.GetComponent<Button>().onClick.AddListener(social.ShowVKGroup);
-        Serialized(social, "iconImage", Ui.Add<Image>("Icon", social.transform));
-        Serialized(social, "vkIcon", Resources.Load<Sprite>("Icons/Social/VK"));
-        Serialized(social, "fbIcon", Resources.Load<Sprite>("Icons/Social/Facebook"));
+        Ui.Serialized(social, "iconImage", Ui.Add<Image>("Icon", social.transform));
+        Ui.Serialized(social, "vkIcon", Resources.Load<Sprite>("Icons/Social/VK"));
+        Ui.Serialized(social, "fbIcon", Resources.Load<Sprite>("Icons/Social/Facebook"));
     }
 }

@@ -12,7 +12,7 @@ public static partial class HangarScene
         var window = Ui.Screen<TechnoWindow>(canvas, ElementAnimator.HideSideType.MoveRight);
         Ui.Text("Title", window.transform, "Technologies");
         var list = Ui.Object("List", window.transform).transform;
-        SetTechnoField(window, "technoInfoParent", list);
+        Ui.Serialized(window, "technoInfoParent", list);
         for (int i = 0; i < 5; i++) TechnoInfoRow("Techno" + i, list);
         Ui.Button("CloseButton", window.transform, "Close", window.Hide);
 
@@ -20,7 +20,7 @@ public static partial class HangarScene
         var elements = new TechnoListElement[5];
         var technoList = Ui.Object("TechnoList", window.transform).transform;
         var field = Ui.Add<TechnoTankParamField>("TankParams", window.transform);
-        SetTechnoField(field, "ElemsParent", field.transform);
+        Ui.Serialized(field, "ElemsParent", field.transform);
         for (int i = 0; i < elements.Length; i++)
         {
             var element = elements[i] = Ui.Object("Element" + i, technoList, typeof(Image), typeof(Button), typeof(TechnoListElement)).GetComponent<TechnoListElement>();
@@ -72,52 +72,47 @@ public static partial class HangarScene
         var row = Ui.Object(name, parent, typeof(Image), typeof(Button), typeof(TechnoInfo)).GetComponent<TechnoInfo>();
         ((RectTransform)row.transform).sizeDelta = new Vector2(600, 100);
         row.GetComponent<Button>().onClick.AddListener(row.ExpandClick);
-        SetTechnoField(row, "icon", Ui.Add<Image>("Icon", row.transform));
-        SetTechnoField(row, "name", Ui.Text("Name", row.transform, ""));
+        Ui.Serialized(row, "icon", Ui.Add<Image>("Icon", row.transform));
+        Ui.Serialized(row, "name", Ui.Text("Name", row.transform, ""));
         var value = Ui.Text("Value", row.transform, "");
         value.gameObject.AddComponent<Animation>();
-        SetTechnoField(row, "paramValue", value);
+        Ui.Serialized(row, "paramValue", value);
         var bonusArrow = Ui.Object("BonusArrow", row.transform, typeof(Image));
-        SetTechnoField(row, "bonusArrow", bonusArrow);
-        SetTechnoField(row, "bonusValue", Ui.Text("BonusValue", bonusArrow.transform, ""));
-        SetTechnoField(row, "stars", Stars(row.transform));
-        SetTechnoField(row, "expandArrow", Ui.Object("ExpandArrow", row.transform, typeof(Image)));
-        SetTechnoField(row, "notification", Ui.Object("Notification", row.transform, typeof(Image)));
-        SetTechnoField(row, "notificationDelivered", Ui.Object("Delivered", row.transform, typeof(Image)));
-        SetTechnoField(row, "light", Ui.Object("Light", row.transform, typeof(Animation), typeof(AnimationWithDelay)).GetComponent<AnimationWithDelay>());
-        SetTechnoField(row, "timer", Ui.Object("Timer", row.transform, typeof(Image)));
-        SetTechnoField(row, "deliveryTimer", Ui.Text("DeliveryTimer", row.transform, ""));
+        Ui.Serialized(row, "bonusArrow", bonusArrow);
+        Ui.Serialized(row, "bonusValue", Ui.Text("BonusValue", bonusArrow.transform, ""));
+        Ui.Serialized(row, "stars", Stars(row.transform));
+        Ui.Serialized(row, "expandArrow", Ui.Object("ExpandArrow", row.transform, typeof(Image)));
+        Ui.Serialized(row, "notification", Ui.Object("Notification", row.transform, typeof(Image)));
+        Ui.Serialized(row, "notificationDelivered", Ui.Object("Delivered", row.transform, typeof(Image)));
+        Ui.Serialized(row, "light", Ui.Object("Light", row.transform, typeof(Animation), typeof(AnimationWithDelay)).GetComponent<AnimationWithDelay>());
+        Ui.Serialized(row, "timer", Ui.Object("Timer", row.transform, typeof(Image)));
+        Ui.Serialized(row, "deliveryTimer", Ui.Text("DeliveryTimer", row.transform, ""));
         var buttons = Ui.Object("Buttons", row.transform);
-        SetTechnoField(row, "buttons", buttons);
+        Ui.Serialized(row, "buttons", buttons);
         var buy = Ui.Button("BuyButton", buttons.transform, null, row.Buy);
-        SetTechnoField(row, "buyButton", buy.gameObject);
-        SetTechnoField(row, "buyPrice", Ui.Text("Price", buy.transform, ""));
+        Ui.Serialized(row, "buyButton", buy.gameObject);
+        Ui.Serialized(row, "buyPrice", Ui.Text("Price", buy.transform, ""));
         var delivery = Ui.Button("DeliveryButton", buttons.transform, null, row.ArriveNow);
-        SetTechnoField(row, "deliveryButton", delivery.gameObject);
-        SetTechnoField(row, "deliveryPrice", Ui.Text("Price", delivery.transform, ""));
-        SetTechnoField(row, "equipButton", Ui.Button("EquipButton", buttons.transform, "Equip", row.Equip).gameObject);
+        Ui.Serialized(row, "deliveryButton", delivery.gameObject);
+        Ui.Serialized(row, "deliveryPrice", Ui.Text("Price", delivery.transform, ""));
+        Ui.Serialized(row, "equipButton", Ui.Button("EquipButton", buttons.transform, "Equip", row.Equip).gameObject);
         var lockButton = Ui.Object("Lock", buttons.transform);
-        SetTechnoField(row, "lockButton", lockButton);
-        SetTechnoField(row, "lockIcon", Ui.Object("LockIcon", lockButton.transform, typeof(Image)));
-        SetTechnoField(row, "lockText", Ui.Text("LockText", lockButton.transform, ""));
-        SetTechnoField(row, "activeColor", new Color(1f, 0.8f, 0.3f));
+        Ui.Serialized(row, "lockButton", lockButton);
+        Ui.Serialized(row, "lockIcon", Ui.Object("LockIcon", lockButton.transform, typeof(Image)));
+        Ui.Serialized(row, "lockText", Ui.Text("LockText", lockButton.transform, ""));
+        Ui.Serialized(row, "activeColor", new Color(1f, 0.8f, 0.3f));
         buttons.SetActive(false);
     }
 
     private static TechnoInfoStars Stars(Transform parent)
     {
         var stars = Ui.Add<TechnoInfoStars>("Stars", parent);
-        SetTechnoField(stars, "starsParent", stars.transform);
+        Ui.Serialized(stars, "starsParent", stars.transform);
         foreach (var sprite in new[] { "White", "Black", "Bronze", "Silver", "Gold" })
-            SetTechnoField(stars, sprite.ToLower() + "Star", Resources.Load<Sprite>("Icons/Stars/" + sprite));
+            Ui.Serialized(stars, sprite.ToLower() + "Star", Resources.Load<Sprite>("Icons/Stars/" + sprite));
         for (int i = 0; i < 5; i++)
             Ui.Object("Star", Ui.Object("Star" + i, stars.transform, typeof(Image)).transform, typeof(Image), typeof(Animation));
         return stars;
     }
 
-    // A [SerializeField] private field, as the inspector sets it.
-    private static void SetTechnoField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-    }
 }

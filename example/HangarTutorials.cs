@@ -18,10 +18,10 @@ public static partial class HangarScene
         Ui.Text("Text", tankClass.transform, "A new tank for your class");
         var tankBought = Ui.Add<BasePopup>("Bought", getTank.transform);
         Ui.Text("Text", tankBought.transform, "The tank is yours!");
-        SetTutorialField(getTank, "tankIcon", Ui.Add<Image>("TankIcon", getTank.transform));
-        SetTutorialField(getTank, "tankName", Ui.Text("TankName", getTank.transform, ""));
-        SetTutorialField(getTank, "tankClass", tankClass);
-        SetTutorialField(getTank, "tankBought", tankBought);
+        Ui.Serialized(getTank, "tankIcon", Ui.Add<Image>("TankIcon", getTank.transform));
+        Ui.Serialized(getTank, "tankName", Ui.Text("TankName", getTank.transform, ""));
+        Ui.Serialized(getTank, "tankClass", tankClass);
+        Ui.Serialized(getTank, "tankBought", tankBought);
         Ui.Button("NextButton", getTank.transform, "Next", getTank.NextStep);
         container.TutorialGetTank = getTank;
         container.Init();
@@ -69,9 +69,4 @@ public static partial class HangarScene
         return message;
     }
 
-    // A [SerializeField] private field, as the inspector sets it.
-    private static void SetTutorialField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-    }
 }

@@ -120,13 +120,9 @@ public static partial class HangarScene
         if (window is ConnectingWindow connecting) connecting.Message = message;
         var dots = Ui.Add<WaitingDots>("Dots", root);
         dots.gameObject.AddComponent<Text>();
-        SetWidgetField(dots, "delay", 0.5f);
-        SetWidgetField(dots, "count", 3);
+        Ui.Serialized(dots, "delay", 0.5f);
+        Ui.Serialized(dots, "count", 3);
         return root.gameObject;
     }
 
-    private static void SetWidgetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-    }
 }
