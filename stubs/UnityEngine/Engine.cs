@@ -29,6 +29,8 @@ namespace UnityEngine
 
     public static class Application
     {
+        private static string _createdDataPath;
+
         // Setting TANKS_DATA_PATH: the folder of PlayerPrefs and saved files; TANKS_LANGUAGE: the system language.
         public static string persistentDataPath
         {
@@ -36,7 +38,11 @@ namespace UnityEngine
             {
                 var path = Environment.GetEnvironmentVariable("TANKS_DATA_PATH");
                 if (string.IsNullOrEmpty(path)) path = Path.Combine(Path.GetTempPath(), "tanks-data");
-                Directory.CreateDirectory(path);
+                if (path != _createdDataPath)
+                {
+                    Directory.CreateDirectory(path);
+                    _createdDataPath = path;
+                }
                 return path;
             }
         }
