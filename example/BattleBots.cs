@@ -1,8 +1,6 @@
 // The battle's bot difficulty: BotEvents buttons for the calls of the battle scripts that are not in the sources
 // (the player scores 100, kills a duelist, dies) and Bots, which logs each duelist's difficulty, health and damage,
 // and the player's kill/death and battle coefficient.
-using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class BattleScene
@@ -10,12 +8,7 @@ public static partial class BattleScene
     static partial void BuildBattleBots(Transform canvas)
     {
         var events = Ui.Object("BotEvents", canvas).transform;
-        Ui.Button("Score", events, null, () =>
-        {
-            var values = (Dictionary<MapActiveObject, Dictionary<DeathmatchStatistics.StatParamType, float>>)typeof(DeathmatchStatistics)
-                .GetField("_values", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            values[WorldController.PlayerMachine][DeathmatchStatistics.StatParamType.Score] += 100f;
-        });
+        Ui.Button("Score", events, null, () => DeathmatchStatistics.AddValue(WorldController.PlayerMachine, DeathmatchStatistics.StatParamType.Score, 100f));
         Ui.Button("Kill", events, null, () => PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchKill));
         Ui.Button("Death", events, null, () => PlayerStatsCounter.DestroyObject(WorldController.PlayerMachine));
         Ui.Button("Bots", events, null, () =>

@@ -202,10 +202,8 @@ public static partial class BattleScene
         Ui.Button("HitBack", events, null, () => HitWarning.ShowHitByPoint(camera.position - camera.forward * 10));
         Ui.Button("HitLeft", events, null, () => HitWarning.ShowHitByPoint(camera.position - camera.right * 10));
         Ui.Button("HitRight", events, null, () => HitWarning.ShowHitByPoint(camera.position + camera.right * 10));
-        float health = 1f;
-        Ui.Button("Damage", events, null, () => tank.OnHealthChange.Invoke(health -= 0.25f));
-        float experience = 0f;
-        Ui.Button("Experience", events, null, () => DeathmatchStatistics.OnParamChanged.Invoke(DeathmatchStatistics.StatParamType.Experience, experience += 25f));
+        Ui.Button("Damage", events, null, () => tank.Damage(0.25f));
+        Ui.Button("Experience", events, null, () => DeathmatchStatistics.AddValue(WorldController.PlayerMachine, DeathmatchStatistics.StatParamType.Experience, 25f));
         Ui.Button("MissionMessage", events, null, () =>
         {
             MissionMessage.OnShow = () => Debug.Log("MissionMessage shown");

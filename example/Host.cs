@@ -61,6 +61,9 @@ public static class Host
             case "wait":
                 EngineLoop.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
                 return "";
+            case "fps":
+                EngineLoop.FrameTime = 1f / float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                return "";
             case "screen":
                 return Screen();
             case "open":
@@ -79,7 +82,7 @@ public static class Host
                 Application.Quit();
                 return "";
             default:
-                return "commands: click <path>, type <path> <text>, wait <seconds>, screen, open <Screen> [scene], scene <name>, back, quit\n";
+                return "commands: click <path>, type <path> <text>, wait <seconds>, fps <n>, screen, open <Screen> [scene], scene <name>, back, quit\n";
         }
     }
 

@@ -41,7 +41,7 @@ public class AnalyticsTests
         PlayerStatsCounter.AddStat(Stat.DeathMatchKill, 5);
         PlayerStatsCounter.AddStat(Stat.BulletShot, 4);
         PlayerStatsCounter.AddStat(Stat.BulletHit, 3);
-        Host.Start();
+        HostRun.Start();
         Assert.Equal(21, sent.Count);
         var expected = new Dictionary<string, object> { ["name"] = StaticData.PlayerParams.Name, ["level"] = 3, ["tank_level"] = "2.1",
             ["kd"] = 5f, ["accuracy"] = 0.75f, ["experience"] = 350f, ["rank"] = "Corporal", ["money"] = 5000f, ["crystals"] = 0f,
@@ -59,8 +59,8 @@ public class AnalyticsTests
     public void RefreshLevelFollowsALevelUpAndRefreshNameAndLeagueSendTheNewValues()
     {
         var sent = NewPlayer(4, 450);
-        Host.Start();
-        Assert.Equal((5, "Sergeant"), (sent["level"], sent["rank"]));
+        HostRun.Start();
+        Assert.Equal((5, "Sergeant", (object)(Constants.AllExpToLevel(4) + 450f)), (sent["level"], sent["rank"], sent["experience"]));
 
         StaticData.PlayerParams.Name = "Ivan";
         StaticData.PlayerParams.Region = "ru";
@@ -82,7 +82,7 @@ public class AnalyticsTests
         try
         {
             NewPlayer(2, 0);
-            Host.Start();
+            HostRun.Start();
             Console.SetOut(log);
             Assert.Equal("", Host.Execute("click Canvas/VKButton"));
             Assert.Equal(icon, GameObject.Find("Canvas/VKButton/Icon").GetComponent<Image>().sprite.name);

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using D = DeathmatchStatistics.StatParamType;
 using S = PlayerStatsCounter.StatType;
 
 // The battle, driven in-process through the host's battle scene.
@@ -15,7 +17,7 @@ public class BattleTests
     {
         Environment.SetEnvironmentVariable("TANKS_DATA_PATH", HostRun.NewDataPath());
         EngineLoop.FrameTime = 1f / 30f;
-        Host.Start();
+        HostRun.Start();
         Run("scene Battle", "wait 1");
         ui = Get<FightUI.FightUI>();
     }
@@ -91,9 +93,10 @@ public class BattleTests
     }
 
     [Fact]
-    public void BinocularsSwapTheTopPanelForTheBinocularsPanel()
+    public void BinocularsSwapTheTopPanelForTheBinocularsPanelAndBothShowTheDamagedHealth()
     {
-        Run("click Canvas/FightUI/BinocularsButton", "wait 1");
+        Run("click Canvas/BattleEvents/Damage", "click Canvas/BattleEvents/Damage", "click Canvas/FightUI/BinocularsButton", "wait 1");
+        Assert.Equal((0.5f, 0.5f), (ui.TopPanel.HealthBar.fillAmount, ui.BinocularsPanel.HealthBar.fillAmount));
         Assert.False(ui.TopPanel.gameObject.activeSelf);
         Assert.True(ui.BinocularsPanel.gameObject.activeSelf);
         Run("click Canvas/FightUI/BinocularsPanel/CloseButton", "wait 1");
@@ -154,11 +157,41 @@ public class BattleTests
     }
 
     [Fact]
-    public void ScoreIndicatorFollowsExperience()
+    public void ScoreAndExperienceTapsAddToThePlayersStatisticsAndTheIndicatorShowsTheExperience()
     {
         Assert.Equal("0", ui.UpperIndicatorScore.Value.text);
-        DeathmatchStatistics.OnParamChanged.Invoke(DeathmatchStatistics.StatParamType.Experience, 40f);
-        DeathmatchStatistics.OnParamChanged.Invoke(DeathmatchStatistics.StatParamType.Score, 7f);
-        Assert.Equal("40", ui.UpperIndicatorScore.Value.text);
+        Run("click Canvas/BattleEvents/Experience", "click Canvas/BattleEvents/Experience", "click Canvas/BotEvents/Score");
+        Assert.Equal(("50", 50f, 100f), (ui.UpperIndicatorScore.Value.text, Value(WorldController.PlayerMachine, D.Experience), Value(WorldController.PlayerMachine, D.Score)));
+    }
+
+    private static float Value(MapActiveObject target, D type) { return DeathmatchStatistics.GetValue(target, type); }
+
+    [Fact]
+    public void GameOverCountsAWinOnlyAboveEveryDuelistsScoreCreditsTheExperienceAndSavesTheStats()
+    {
+        float started = PlayerStatsCounter.GetStat(S.DeathMatchStart), won = PlayerStatsCounter.GetStat(S.DeathMatchWon);
+        Run("click Canvas/BotEvents/Score", "click Canvas/BattleEvents/Experience");
+        DeathmatchStatistics.AddValue(WorldController.TankDuelistList[1].MapActiveObject, D.Score, 100f);
+        GameController.instance.GameOver("");
+        Assert.Equal((won, 25f), (PlayerStatsCounter.GetStat(S.DeathMatchWon), PlayerInfo.Get(PlayerInfo.Param.Experience)));
+        Run("scene Battle", "wait 1", "click Canvas/BotEvents/Score");
+        GameController.instance.GameOver("");
+        typeof(PlayerStatsCounter).GetField("_initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        PlayerStatsCounter.Init();
+        Assert.Equal((started + 1, won + 1), (PlayerStatsCounter.GetStat(S.DeathMatchStart), PlayerStatsCounter.GetStat(S.DeathMatchWon)));
+    }
+
+    [Fact]
+    public void AWonBattlesExperienceShowsInTheHangarAndTheWinCountsAtTheNextStart()
+    {
+        var path = HostRun.NewDataPath();
+        var output = HostRun.Run("scene Battle; wait 1; click Canvas/BotEvents/Score; " + string.Concat(Enumerable.Repeat("click Canvas/BattleEvents/Experience; ", 6)) +
+            "fps 1; wait 125; fps 30; scene Hangar; wait 0.8; screen; wait 3; screen", path);
+        Assert.Contains("Canvas/ExperienceWindow/ExpCount \"150\"", output);
+        Assert.Contains("LevelWindow(Clone)/MovingObject/RewardText \"+250\"", output);
+        output = HostRun.Run("scene Battle; wait 1; click Canvas/BotEvents/Bots", path);
+        Assert.Contains("battles=1\n", output);
+        Assert.Contains("win_battles=1\n", output);
+        Assert.Contains("battle coef 0.4,", output);
     }
 }

@@ -20,7 +20,7 @@ public class BotDifficultyTests
     public BotDifficultyTests()
     {
         Environment.SetEnvironmentVariable("TANKS_DATA_PATH", HostRun.NewDataPath());
-        Host.Start();
+        HostRun.Start();
         Restart();
     }
 

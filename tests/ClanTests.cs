@@ -38,12 +38,11 @@ public class ClanTests : IDisposable
         return path;
     }
 
-    // The window opened twice: the first opening asks the database for the player's clan
     private static string Open(string player, int level = 5, float money = 0)
     {
         NewPlayer(player, level, money);
-        Host.Start();
-        return Run("open ClanWindow; wait 1; open ClanWindow; wait 1; screen");
+        HostRun.Start();
+        return Run("open ClanWindow; wait 1; screen");
     }
 
     private static string Run(string commands) => string.Concat(commands.Split("; ").Select(Host.Execute));
@@ -62,6 +61,14 @@ public class ClanTests : IDisposable
     {
         var lines = Open("w1", level: 4).Split('\n').Where(l => l.StartsWith(Window));
         Assert.Equal(new[] { Window + "Message \"Clans open at level 5\"" }, lines);
+    }
+
+    [Fact]
+    public void AtAStartTheFirstOpeningShowsTheMembersClanAndTheAnalyticsKnowHeIsVerified()
+    {
+        var output = HostRun.Run("open ClanWindow; wait 1; screen", NewPlayer("w2", 5, 0));
+        Assert.Contains("verified_user=True\n", output);
+        Assert.Contains(Window + "ClanJoinField/Button/Text \"LEAVE\"", output);
     }
 
     [Fact]

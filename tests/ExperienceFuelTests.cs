@@ -32,7 +32,7 @@ public class ExperienceFuelTests
     public void FirstEntryTurnsExperiencePastALevelIntoLevels()
     {
         float gained = NewPlayer(PlayerInfo.Param.Experience, Constants.ExpToLevel(2) + Constants.ExpToLevel(3) + 30);
-        Host.Start();
+        HostRun.Start();
         var screen = Host.Execute("screen");
         Assert.Contains("Canvas/LevelBar/LevelText \"Lv. 3\"", screen);
         Assert.Contains("Canvas/LevelBar/LevelFill [image - fill 0.1]", screen);
@@ -44,7 +44,7 @@ public class ExperienceFuelTests
     public void NewExperienceFillsTheBarAndLevelsUpThroughTheLevelWindowThenAsksRateUsOnce()
     {
         float gained = NewPlayer(PlayerInfo.Param.Experience, 0);
-        Host.Start();
+        HostRun.Start();
         PlayerInfo.Add(PlayerInfo.Param.Experience, 50);
         var screen = Run("scene Hangar; wait 0.8; screen");
         Assert.Contains("Canvas/ExperienceWindow/HeadText \"LEVEL 1\"", screen);
@@ -79,7 +79,7 @@ public class ExperienceFuelTests
     public void FuelRefillsEvery600SecondsUpTo12KeepsItsTimeAcrossARestartAndStopsForPremium()
     {
         NewPlayer(PlayerInfo.Param.Fuel, 10);
-        Host.Start();
+        HostRun.Start();
         float frame = EngineLoop.FrameTime;
         EngineLoop.FrameTime = 1f;
         try
@@ -91,7 +91,8 @@ public class ExperienceFuelTests
             Assert.Contains("Canvas/Fuel/FuelFill [image - fill 0.25]", Host.Execute("screen"));
 
             SavePrefs.Set("IsPremium", true, true);
-            output = Run("scene Hangar; wait 700; screen");
+            HostRun.Start();
+            output = Run("wait 700; screen");
             Assert.Contains("Canvas/Fuel/PremFill", output);
             Assert.DoesNotContain("FuelFill", output);
             Assert.Equal(3f, PlayerInfo.Get(PlayerInfo.Param.Fuel));
@@ -106,7 +107,7 @@ public class ExperienceFuelTests
     public void FuelWindowOpensFromTheIndicatorWithFuelAndTimeToTheNextUnit()
     {
         NewPlayer(PlayerInfo.Param.Fuel, 7);
-        Host.Start();
+        HostRun.Start();
         Assert.DoesNotContain("Canvas/FuelInfoWindow", Run("wait 10; screen"));
         var output = Run("click Canvas/Fuel; wait 1; screen");
         var logged = Amplitude.Instance.Events.Last();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -15,6 +16,13 @@ public static class HostRun
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TANKS_URL_MAP")))
             Environment.SetEnvironmentVariable("TANKS_URL_MAP", "https://docs.google.com/=http://127.0.0.1:9/;http://api.dordevel.org/=http://127.0.0.1:9/");
+    }
+
+    // A new start of the program in this process: the game's start does its one-time work again.
+    public static void Start()
+    {
+        typeof(GameStart).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Host.Start();
     }
 
     public static string Run(string commands, string dataPath = null)

@@ -45,6 +45,23 @@ public class PlayerDataTests
     }
 
     [Fact]
+    public void AnInstallAndTheBattleStatsAreSavedWhenTheGameQuits()
+    {
+        var path = HostRun.NewDataPath();
+        Environment.SetEnvironmentVariable("TANKS_DATA_PATH", path);
+        StaticData.Load();
+        StaticData.PlayerParams.Level = 2;
+        StaticData.BoughtCamouflages.Add(1);
+        StaticData.Save();
+        const string shop = "open TankShopWindow; wait 1; open CamouflagesShopWindow; wait 1; ";
+        HostRun.Run(shop + "click Canvas/CamouflagesShopWindow/Elements/Element(Clone)/InstallButton; " +
+            "scene Battle; wait 1; click Canvas/BotEvents/Kill; click Canvas/BotEvents/Kill; click Canvas/BotEvents/Death", path);
+        var output = HostRun.Run(shop + "screen", path);
+        Assert.Contains("Amplitude user property kd=2\n", output);
+        Assert.Contains("Canvas/CamouflagesShopWindow/Elements/Element(Clone)/Selector", output);
+    }
+
+    [Fact]
     public void TankStatsAddInstalledTechnologyLevelsAndTimedBonuses()
     {
         var tank = new TankParamsManager(0, new[] { 1, 0, 9, 0, 0 });

@@ -11,7 +11,7 @@ public class ShopTests
     private static CamouflagesShopWindow Open(int level, float money, int[] camouflages, int[] decals, int[] equip, bool decalTab = false)
     {
         Environment.SetEnvironmentVariable("TANKS_DATA_PATH", HostRun.NewDataPath());
-        Host.Start();
+        HostRun.Start();
         StaticData.PlayerParams.Level = level;
         PlayerInfo.Set(PlayerInfo.Param.Money, money);
         StaticData.BoughtCamouflages.AddRange(camouflages);
@@ -117,7 +117,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void InstallingDecalsFillsTheirSlotsAndRefreshSetsEachTexture()
+    public void InstallingDecalsFillsTheirSlotsRefreshSetsEachTextureAndABattleKeepsThem()
     {
         Open(10, 0, new int[0], new[] { 2, 5 }, new[] { 0, 0, 0 }, true);
         Run("click " + Shop + "Elements/Element(Clone)/InstallButton", "click " + Shop + "Elements/Element(Clone)/InstallButton");
@@ -128,5 +128,8 @@ public class ShopTests
         TankShopWindow.CurrentTank.Refresh(new[] { 0, 0, 0 });
         Assert.Equal("Standard", Skin("_CamoTex").name);
         Assert.True(Skin("_Decal0Tex") == null && Skin("_Decal1Tex") == null);
+
+        Run("scene Battle", "wait 1", "scene Hangar", "wait 1");
+        Assert.Equal(new[] { 0, 2, 5, 0, 2, 5 }, StaticData.PlayerParams.EquipedCards.Concat(StaticData.TanksEquipment[0]));
     }
 }

@@ -19,7 +19,7 @@ public class TechnologyTests : IDisposable
     private static void Open(float money, float crystals, int level, params int[] technologies)
     {
         Environment.SetEnvironmentVariable("TANKS_DATA_PATH", HostRun.NewDataPath());
-        Host.Start();
+        HostRun.Start();
         PlayerInfo.Set(Param.Money, money);
         PlayerInfo.Set(Param.PremiumMoney, crystals);
         StaticData.PlayerParams.Level = level;
@@ -104,6 +104,19 @@ public class TechnologyTests : IDisposable
     }
 
     [Fact]
+    public void TheEquipPopupDrawsTheStarsOfTheTanksClassLikeTheRow()
+    {
+        Open(5000, 5, 20);
+        StaticData.PlayerParams.TankID = 2;
+        StaticData.Technologies[2] = new int[5];
+        Run("click Canvas/TechnoWindow/CloseButton; wait 1; open TechnoWindow; wait 1");
+        Buy(0);
+        Run("click " + Row + "0/Buttons/DeliveryButton; wait 1");
+        Func<string, string> sprite = path => GameObject.Find(path).GetComponent<Image>().sprite.name;
+        Assert.Equal(sprite(Row + "0/Stars/Star4"), sprite("Canvas/TechnoWindow/EquipedPopup/Stars/Star4"));
+    }
+
+    [Fact]
     public void ArriveNowCostsCrystalsInProportionToTheTimeLeft()
     {
         Open(5000, 3, 5, 4, 0, 0, 0, 0);
@@ -147,7 +160,7 @@ public class TechnologyTests : IDisposable
 
         var health = GameObject.Find(field + "2").GetComponent<TechnoTankParamElem>();
         Assert.Equal(("Armor", "220"), (health.Name.text, health.Value.text));
-        Assert.StartsWith("+", health.DeltaValue.text);
+        Assert.Equal("+20", health.DeltaValue.text);
         Assert.Equal(Color.green, health.DeltaValue.color);
         Assert.True(health.FillOrange.fillAmount > health.FillGreen.fillAmount);
         Assert.Null(GameObject.Find(field + "0/Delta"));

@@ -10,7 +10,7 @@ public class TutorialTests
     {
         Environment.SetEnvironmentVariable("TANKS_DATA_PATH", HostRun.NewDataPath());
         EngineLoop.FrameTime = 1f / 30f;
-        Host.Start();
+        HostRun.Start();
     }
 
     private static T Get<T>() where T : Component
@@ -94,7 +94,7 @@ public class TutorialTests
             PlayerPrefs.SetInt("Quality_" + type, level);
         try
         {
-            EngineLoop.FrameTime = 0.05f;
+            Assert.Equal("", Host.Execute("fps 20"));
             EngineLoop.Run(1f);
             Assert.InRange(fps.AvgFPS, 19f, 21f);
             Click("Canvas/TutorialSteps/Graphics");
@@ -106,12 +106,12 @@ public class TutorialTests
             EngineLoop.Run(2.5f);
             Assert.Equal(new[] { 2, 2, 2, 1, 2 }, Array.ConvertAll((Q[])Enum.GetValues(typeof(Q)), t => PlayerPrefs.GetInt("Quality_" + t)));
             Assert.Equal((1.5f, 1, ShadowResolution.Medium), (QualitySettings.lodBias, QualitySettings.masterTextureLimit, QualitySettings.shadowResolution));
-            EngineLoop.FrameTime = 1f / 30f;
+            Assert.Equal("", Host.Execute("fps 30"));
             EngineLoop.Run(2f);
             Assert.False(optimize.gameObject.activeSelf);
             Assert.Equal(2, PlayerPrefs.GetInt("Quality_ShadowDistance"));
 
-            EngineLoop.FrameTime = 0.05f;
+            Assert.Equal("", Host.Execute("fps 20"));
             EngineLoop.Run(1f);
             Click("Canvas/TutorialSteps/Graphics");
             EngineLoop.Run(1f);

@@ -18,7 +18,7 @@ public class WidgetTests : IDisposable
     {
         Environment.SetEnvironmentVariable("TANKS_DATA_PATH", HostRun.NewDataPath());
         Console.SetOut(log);
-        Host.Start();
+        HostRun.Start();
     }
 
     public void Dispose() { Console.SetOut(console); }

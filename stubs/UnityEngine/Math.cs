@@ -115,6 +115,7 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
     }
 
     public static class Random

@@ -1,11 +1,17 @@
 using Dordevel.UI;
 using UnityEngine;
 
-//Запуск игры: объект сцены ангара, инициализирует системы до остальных скриптов
+//Запуск игры: объект сцены ангара, один раз за запуск инициализирует системы до остальных скриптов и остаётся во всех сценах
 public class GameStart : MonoBehaviour
 {
+    private static GameStart _instance;
+
     void Awake()
     {
+        if (_instance != null)
+            return;
+        _instance = this;
+        DontDestroyOnLoad(gameObject);
         SynchronizedTime.Init();
         StaticData.Load();
         PlayerStatsCounter.Init();
@@ -22,5 +28,25 @@ public class GameStart : MonoBehaviour
     {
         ScreenController.Init<TechnoWindow>();
         FindObjectOfType<ExperienceWindow>(true).Init();
+    }
+
+    void OnApplicationQuit()
+    {
+        Save();
+    }
+
+    void OnApplicationPause(bool pauseStatus)
+    {
+        if (pauseStatus)
+            Save();
+    }
+
+    //Сохраняет объект первого запуска; объекты следующих загрузок ангара не сохраняют
+    private void Save()
+    {
+        if (_instance != this)
+            return;
+        StaticData.Save();
+        PlayerStatsCounter.Save();
     }
 }

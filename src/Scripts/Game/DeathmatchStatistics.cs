@@ -32,6 +32,13 @@ public static class DeathmatchStatistics
         return _values[target][type];
     }
 
+    public static void AddValue(MapActiveObject target, StatParamType type, float value)
+    {
+        _values[target][type] += value;
+        if (target == WorldController.PlayerMachine)
+            OnParamChanged.Invoke(type, _values[target][type]);
+    }
+
     //Очки игрока в секунду с начала боя
     public static float GetScoreToSecond()
     {

@@ -16,6 +16,7 @@ public class GameController : MonoBehaviour
         isGame = true;
         _kills = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill);
         _deaths = PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death);
+        PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchStart);
     }
 
     void OnDestroy()
@@ -29,5 +30,12 @@ public class GameController : MonoBehaviour
         Debug.Log("GameOver " + message);
         BotDifficulty.UpdateMatchHistory((int)(PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchKill) - _kills),
             (int)(PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.Death) - _deaths));
+
+        var player = WorldController.PlayerMachine;
+        float score = DeathmatchStatistics.GetValue(player, DeathmatchStatistics.StatParamType.Score);
+        if (WorldController.TankDuelistList.TrueForAll(duelist => DeathmatchStatistics.GetValue(duelist.MapActiveObject, DeathmatchStatistics.StatParamType.Score) < score))
+            PlayerStatsCounter.AddStat(PlayerStatsCounter.StatType.DeathMatchWon);
+        PlayerInfo.Add(PlayerInfo.Param.Experience, DeathmatchStatistics.GetValue(player, DeathmatchStatistics.StatParamType.Experience));
+        PlayerStatsCounter.Save();
     }
 }

@@ -27,6 +27,12 @@ public class TankController : MonoBehaviour
         health = 1f;
     }
 
+    public void Damage(float damage)
+    {
+        health -= damage;
+        OnHealthChange.Invoke(health);
+    }
+
     void FixedUpdate()
     {
         if (_direction == null)

@@ -84,7 +84,7 @@ public class TechnoEquipedPopup : MonoBehaviour
 		StatDelta.gameObject.SetActive(true);
 
 		Stars.ResetAdditionStar();
-		Stars.Show(level - 1, tech.TankClass [TankParamsList.GetTank(StaticData.PlayerParams.TankID).Class].Levels.Length, StaticData.PlayerParams.TankID);
+		Stars.Show(level - 1, tech.TankClass [TankParamsList.GetTank(StaticData.PlayerParams.TankID).Class].Levels.Length, TankParamsList.GetTank(StaticData.PlayerParams.TankID).Class);
 		Stars.ShowStar(level - 1, Color.white, false);
 
 		if (animator != null)

@@ -53,6 +53,12 @@ public class DataBaseManager : MonoBehaviour
         instance.requests.Add(new Request { Command = command, Task = Task.Run(() => Execute(command)) });
     }
 
+    //Дождаться ответов на отправленные запросы сейчас, а не в следующем кадре
+    public static void CompleteRequests()
+    {
+        instance.Update();
+    }
+
     private static KeyValuePair<string[], List<string[]>> Execute(SQLCommandGetValues command)
     {
         using (var connection = new NpgsqlConnection(ConnectionString))

@@ -17,6 +17,7 @@ public class DataBasePing : MonoBehaviour
         instance = new GameObject("DataBasePing").AddComponent<DataBasePing>();
         DontDestroyOnLoad(instance.gameObject);
         instance.StartCoroutine(instance.Ping());
+        DataBaseManager.CompleteRequests();
     }
 
     //Проверка связи с базой и наличия игрока в ней

@@ -19,7 +19,7 @@ public class TechnoTankParamElem : MonoBehaviour
         Name.text = Localizator.s(name);
         Value.text = (value * 1000).ToString("F0");
 
-        int delta = (int) ((newValue - value) * 1000);
+        int delta = Mathf.RoundToInt((newValue - value) * 1000);
         if (delta == 0)
         {
             DeltaValue.gameObject.SetActive(false);

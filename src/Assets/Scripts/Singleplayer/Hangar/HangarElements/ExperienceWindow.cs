@@ -59,8 +59,8 @@ public class ExperienceWindow : MonoBehaviour {
         {
             while (PlayerInfo.Check(PlayerInfo.Param.Experience, _expToLevel))
             {
-                PlayerInfo.Add(PlayerInfo.Param.Experience, -_expToLevel);
                 StaticData.PlayerParams.Level++;
+                PlayerInfo.Add(PlayerInfo.Param.Experience, -_expToLevel);
                 AmplitudeParams.RefreshLevel();
                 _expToLevel = Constants.ExpToLevel(StaticData.PlayerParams.Level + 1);
 
