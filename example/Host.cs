@@ -42,6 +42,13 @@ public static class Host
         HangarScene.Register();
         BattleScene.Register();
         SceneManager.LoadScene(FirstScene);
+        Frame();
+    }
+
+    // A device's frame takes real time, in which the database's replies arrive: the host waits for them before each frame
+    private static void Frame()
+    {
+        DataBaseManager.CompleteRequests();
         EngineLoop.Frame();
     }
 
@@ -59,7 +66,8 @@ public static class Host
                 input.text = parts.Length > 2 ? parts[2] : "";
                 return "";
             case "wait":
-                EngineLoop.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+                float seconds = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                for (int frame = Math.Max(1, (int)Math.Round(seconds / EngineLoop.FrameTime)); frame > 0; frame--) Frame();
                 return "";
             case "fps":
                 EngineLoop.FrameTime = 1f / float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);

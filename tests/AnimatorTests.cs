@@ -77,6 +77,30 @@ public class AnimatorTests
     }
 
     [Fact]
+    public void HideTakesTheHideTimeAndAShowOfAnotherKindDoesNotUndoIt()
+    {
+        var move = Make(ElementAnimator.HideSideType.MoveTop);
+        move.HideTime = 0.1f;
+        move.Show();
+        EngineLoop.Run(1f);
+        move.Hide();
+        EngineLoop.Run(0.2f);
+        Assert.False(move.gameObject.activeSelf);
+
+        var canvas = Ui.Canvas("Canvas");
+        var scale = Ui.Add<ElementAnimator>("Panel", canvas);
+        scale.ShowType = ElementAnimator.HideSideType.Scale;
+        scale.HideType = ElementAnimator.HideSideType.Alpha;
+        scale.Init(false);
+        scale.InstantHide();
+        scale.Show();
+        EngineLoop.Run(0.2f);
+        scale.Hide();
+        EngineLoop.Run(1f);
+        Assert.False(scale.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void ShowFromHideComesBackFromWhereItLeft()
     {
         var animator = Make(ElementAnimator.HideSideType.MoveLeft, false, true);

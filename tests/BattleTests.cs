@@ -47,13 +47,15 @@ public class BattleTests
 
         PlayerStatsCounter.AddStat(S.DeathMatchWon, -10);
         Run("scene Battle");
-        WorldController.PlayerMachine.GetComponent<WeaponController>().CurrentWeapons.Remove(Weapon.WeaponPlace.Action);
+        var weapons = WorldController.PlayerMachine.GetComponent<WeaponController>().CurrentWeapons;
+        weapons.Remove(Weapon.WeaponPlace.Action);
+        weapons.Remove(Weapon.WeaponPlace.SpecialGun);
         Run("wait 1");
         PlayerStatsCounter.AddStat(S.DeathMatchWon, won);
         fight = Get<FightUI.FightUI>();
         Assert.InRange(fight.TopPanel.LevelTimer.TimeLeft, 118f, 120f);
-        Assert.False(fight.ActionButton.gameObject.activeSelf);
-        Assert.Equal(2, fight.WeaponCursorParent.GetListOf<FightUI.WeaponCursorObject>(false).Count);
+        Assert.False(fight.ActionButton.gameObject.activeSelf || fight.SpecialShot.gameObject.activeSelf || fight.BinocularsButton.activeSelf);
+        Assert.Equal(1, fight.WeaponCursorParent.GetListOf<FightUI.WeaponCursorObject>(false).Count);
     }
 
     [Fact]
@@ -157,11 +159,11 @@ public class BattleTests
     }
 
     [Fact]
-    public void ScoreAndExperienceTapsAddToThePlayersStatisticsAndTheIndicatorShowsTheExperience()
+    public void ScoreAndExperienceTapsAddToThePlayersStatisticsAndTheIndicatorShowsTheScore()
     {
         Assert.Equal("0", ui.UpperIndicatorScore.Value.text);
         Run("click Canvas/BattleEvents/Experience", "click Canvas/BattleEvents/Experience", "click Canvas/BotEvents/Score");
-        Assert.Equal(("50", 50f, 100f), (ui.UpperIndicatorScore.Value.text, Value(WorldController.PlayerMachine, D.Experience), Value(WorldController.PlayerMachine, D.Score)));
+        Assert.Equal(("100", 50f, 100f), (ui.UpperIndicatorScore.Value.text, Value(WorldController.PlayerMachine, D.Experience), Value(WorldController.PlayerMachine, D.Score)));
     }
 
     private static float Value(MapActiveObject target, D type) { return DeathmatchStatistics.GetValue(target, type); }

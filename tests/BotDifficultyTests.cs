@@ -138,8 +138,8 @@ public class BotDifficultyTests
         var sheets = new Dictionary<string, string>
         {
             { "YOUR_SPREADSHEET_ID", "DiffAlpha\t0,3\n" },
-            { "TANK_PARAMS_SHEET_ID", "version\t2\nname\tHornet\nstrenght\t12\nпрочность, ед\t150\n" },
-            { "TECHNOLOGIES_SHEET_ID", "version\t2\nclass\t0\nцена\t111\t222\n" }
+            { "TANK_PARAMS_SHEET_ID", "version\t1,5\nname\tHornet\nstrenght\t12,5\nпрочность, ед\t150\nname\tTiger\nпрочность, ед\t500\n" },
+            { "TECHNOLOGIES_SHEET_ID", "version\t2\nclass\t0\nцена\t111,5\t222\n" }
         };
         var server = new HttpListener();
         int port = new System.Random().Next(20000, 60000);
@@ -152,7 +152,7 @@ public class BotDifficultyTests
             var prefs = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(data, "playerprefs.json")));
             T Cached<T>(string key) { return Decrypt<T>(prefs[SavePrefs.SHA1(key)].GetString()); }
             Assert.Equal(0.3f, Cached<Dictionary<string, float>>("BotDiffculityCalcCoefs")["DiffAlpha"]);
-            Assert.Equal((12f, "2"), (Cached<TankParams[]>("TankParamsListTankParams")[0].Strenght, prefs["TankParamsListVersion"].GetString()));
+            Assert.Equal((12.5f, "1,5"), (Cached<TankParams[]>("TankParamsListTankParams")[0].Strenght, prefs["TankParamsListVersion"].GetString()));
             Assert.Equal((111, "2"), (Cached<Technology[]>("TechnologiesList")[0].TankClass[0].Levels[0].Price, prefs["TechnologiesListVersion"].GetString()));
             Assert.Contains("TechnoWindow/List/Techno0/Value \"300\"", screen);
             Assert.Contains("TechnoWindow/TechnoList/Element0/Icon [image ArmorBig]", screen);
@@ -163,11 +163,12 @@ public class BotDifficultyTests
         server.Close();
     }
 
-    // The host program: its three sheet requests are answered before its next frames run.
+    // The host program on a device whose decimal separator is a comma: its three sheet requests are answered before its next frames run.
     static string Program(HttpListener server, int port, Dictionary<string, string> sheets, string data)
     {
         var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
         info.Environment["TANKS_DATA_PATH"] = data;
+        info.Environment["LC_ALL"] = "ru_RU.UTF-8";
         info.Environment["TANKS_URL_MAP"] = "https://docs.google.com/spreadsheets/d/e/=http://127.0.0.1:" + port + "/;http://api.dordevel.org/=http://127.0.0.1:9/";
         using var process = Process.Start(info);
         process.StandardInput.WriteLine("click Canvas/DownloadRemoteParams");

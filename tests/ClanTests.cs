@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Npgsql;
 using UnityEngine;
@@ -148,6 +149,18 @@ public class ClanTests : IDisposable
         Run("click " + Popup + "OkButton; type " + Create + "InputField Tigers" + create);
         Assert.Equal("w6 w6", Sql("select c.owner || ' ' || p.id from clans c join players p on p.clan = c.id where c.name = 'Tigers'"));
         Assert.Equal(5000f, PlayerInfo.Get(PlayerInfo.Param.Money));
+    }
+
+    [Fact]
+    public void AFrameDoesNotWaitForASlowReply()
+    {
+        List<string[]> rows = null;
+        DataBaseManager.ExecuteSQLCommand(new SQLCommandGetValues("select pg_sleep(1), 'late';", (columns, data) => rows = data, false, 2f, "slow"));
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        EngineLoop.Frame();
+        Assert.True(watch.ElapsedMilliseconds < 500 && rows == null);
+        DataBaseManager.CompleteRequests();
+        Assert.Equal("late", rows[0][1]);
     }
 
     [Fact]

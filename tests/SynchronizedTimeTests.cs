@@ -1,7 +1,9 @@
 using System;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using Dordevel;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +31,20 @@ public class SynchronizedTimeTests
         EngineLoop.FrameTime = frame;
         Assert.Equal(days + 1, SynchronizedTime.DaysPlayed);
         Assert.Equal(23.0, SynchronizedTime.TimeToDayUpdate.TotalHours, 1);
+    }
+
+    [Fact]
+    public void AfterARebootTheTimeGoesOnFromTheSavedTime()
+    {
+        SynchronizedTime.Save();
+        SavePrefs.Set<long>("LastTimerTime", SynchronizedTime.GetBootTime() + 3600000L, true);
+        var instance = typeof(SynchronizedTime).GetField("_instantinate", BindingFlags.NonPublic | BindingFlags.Static);
+        UnityEngine.Object.Destroy(((SynchronizedTime)instance.GetValue(null)).gameObject);
+        instance.SetValue(null, null);
+        SynchronizedTime.Init();
+        var start = SynchronizedTime.Time;
+        EngineLoop.Run(10f);
+        Assert.Equal(10.0, (SynchronizedTime.Time - start).TotalSeconds, 1);
     }
 
     [Fact]

@@ -35,6 +35,8 @@ public class WidgetTests : IDisposable
         var button = Get<AnimatedButton>(W + "AnimatedButton");
         var image = button.GetComponent<Image>();
         var spine = Get<SkeletonGraphic>(W + "AnimatedButton/Spine").AnimationState;
+        var secondary = Ui.Add<Image>("Secondary", button.transform);
+        button.ColoredImagesSecondary = new[] { secondary };
         button.OnPointerDown(null);
         Run(0.1f);
         Assert.InRange(image.color.r, 0.61f, 0.99f);
@@ -52,8 +54,10 @@ public class WidgetTests : IDisposable
         Click(W + "AnimatedButtonSwitch");
         Click(W + "AnimatedButton");
         Run(0.3f);
-        Assert.Equal(Color.grey, image.color);
+        Assert.Equal((Color.grey, Color.grey), (image.color, secondary.color));
         Assert.Equal("Clicks: 1", Text(W + "Clicks"));
+        Click(W + "AnimatedButtonSwitch");
+        Assert.Equal((Color.white, Color.white), (image.color, secondary.color));
     }
 
     [Fact]

@@ -309,6 +309,7 @@ public class AnimatedButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 		if (_showTimer != null)
 			_showTimer.Stop();
 		SetColorToImages(DefaultColor);
+		SetColorToSecondaryImages(DefaultColorSecondary);
 		//Сбрасываем spine анимацию если используется spine
 		if (UseSpine && SpineGraphic != null)
 		{

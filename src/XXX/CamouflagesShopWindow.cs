@@ -118,6 +118,8 @@ public class CamouflagesShopWindow : AbstractScreen
     }
     if(el != null)
     SelectElement(el);
+    else
+    elementSelector.gameObject.SetActive(false);
 
     while (k < elements.Count)
       elements[k++].Hide();
@@ -127,6 +129,7 @@ public class CamouflagesShopWindow : AbstractScreen
   {
     elementSelector.parent = element.transform;
     elementSelector.transform.localPosition = Vector3.zero;
+    elementSelector.gameObject.SetActive(true);
   }
 
 

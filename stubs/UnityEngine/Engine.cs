@@ -161,6 +161,7 @@ namespace UnityEngine
 
     public sealed class Rigidbody : Component
     {
+        public Vector3 velocity { get; set; }
     }
 
     public class Collider : Component
@@ -279,6 +280,7 @@ namespace UnityEngine.SceneManagement
     {
         private static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
         internal static string activeSceneName = "";
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static void Register(string sceneName, Action builder)
         {
@@ -313,6 +315,7 @@ namespace UnityEngine.SceneManagement
             }
             if (mode == LoadSceneMode.Additive) activeSceneName = previous;
             Lifecycle.FlushDeferred();
+            sceneLoaded?.Invoke(new Scene(sceneName), mode);
         }
     }
 }

@@ -116,6 +116,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.Alpha:
                 _showCoroutine = StartCoroutine(AlphaCoroutine(_startAlpha, true, () =>
                 {
+                    if (!_active) return;
                     InstantShow();
                     
                     if (OnShow != null)
@@ -127,6 +128,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.Scale:
                 _showCoroutine = StartCoroutine(ScaleCoroutine(_showSize, true, () =>
                 {
+                    if (!_active) return;
                     InstantShow();
                     
                     if (OnShow != null)
@@ -141,6 +143,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             case HideSideType.MoveRight:
                 _showCoroutine = StartCoroutine(MoveCoroutine(_showPosition, true, () =>
                 {
+                    if (!_active) return;
                     InstantShow();
                     
                     if (OnShow != null)
@@ -616,12 +619,12 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
         if (_screenMovingRectTransfrom != null)
         {
             distance = (position - (Vector3)_screenMovingRectTransfrom.anchoredPosition).magnitude;
-            speed = (position - (Vector3)_screenMovingRectTransfrom.anchoredPosition)/ShowTime;
+            speed = (position - (Vector3)_screenMovingRectTransfrom.anchoredPosition)/(show ? ShowTime : HideTime);
         }
         else
         {
             distance = (position - _screenMovingTransfrom.position).magnitude;
-            speed = (position - _screenMovingTransfrom.position)/ShowTime;
+            speed = (position - _screenMovingTransfrom.position)/(show ? ShowTime : HideTime);
         }
         
         
@@ -707,7 +710,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
         float speed;
 
         distance = Mathf.Abs(alpha-_canvasGroup.alpha);
-        speed = (alpha - _canvasGroup.alpha)/ShowTime;
+        speed = (alpha - _canvasGroup.alpha)/(show ? ShowTime : HideTime);
 
         while (distance > 0)
         {
@@ -762,7 +765,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
         Vector3 speed;
 
         distance = (scale - _screenMovingTransfrom.localScale).magnitude;
-        speed = (scale - _screenMovingTransfrom.localScale)/ShowTime;
+        speed = (scale - _screenMovingTransfrom.localScale)/(show ? ShowTime : HideTime);
 
         while (distance > 0)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace Dordevel.UI
@@ -50,8 +51,13 @@ namespace Dordevel.UI
             {
                 if (screen == null)
                 {
-                    SceneManager.LoadScene(sceneName);
-                    screen = FindScreen(typeof(T));
+                    LoadScene(sceneName, () =>
+                    {
+                        screen = FindScreen(typeof(T));
+                        Push(screen);
+                        screen.Show(args);
+                    });
+                    return;
                 }
                 Push(screen);
                 screen.Show(args);
@@ -86,8 +92,12 @@ namespace Dordevel.UI
                 }
                 if (previous.Screen == null)
                 {
-                    SceneManager.LoadScene(previous.SceneName);
-                    previous.Screen = FindScreen(previous.Type);
+                    LoadScene(previous.SceneName, () =>
+                    {
+                        previous.Screen = FindScreen(previous.Type);
+                        previous.Screen.Return();
+                    });
+                    return;
                 }
                 previous.Screen.Return();
             };
@@ -139,6 +149,19 @@ namespace Dordevel.UI
                 if (panel != null) panel.Hide(null);
             }
             _panels.Clear();
+        }
+
+        //Сцена загружается не сразу: экран ищем, когда она загрузилась
+        private static void LoadScene(string sceneName, Action onLoaded)
+        {
+            UnityAction<Scene, LoadSceneMode> handler = null;
+            handler = (scene, mode) =>
+            {
+                SceneManager.sceneLoaded -= handler;
+                onLoaded();
+            };
+            SceneManager.sceneLoaded += handler;
+            SceneManager.LoadScene(sceneName);
         }
 
         private static void Push(AbstractScreen screen)

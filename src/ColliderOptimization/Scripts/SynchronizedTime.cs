@@ -70,6 +70,7 @@ public class SynchronizedTime : MonoBehaviour {
 	private void UpdateTime() {
 		long currentBootTime = GetBootTime();
 		if (currentBootTime < _lastTimerTime) {
+			_lastTimerTime = currentBootTime;
 			return;
 		}
 		_currentTime = _currentTime.AddMilliseconds(currentBootTime - _instantinate._lastTimerTime);
@@ -86,6 +87,7 @@ public class SynchronizedTime : MonoBehaviour {
 			yield return request;
 			long serverTime = 0;
 			long.TryParse(request.text, out serverTime);
+			request.Dispose();
 			if (serverTime > 0) {
 				DateTime newServerTime = new DateTime(1970, 1, 1).AddSeconds(serverTime);
 				if (newServerTime > Time) {

@@ -21,6 +21,7 @@ public class TankRecover : MonoBehaviour
         if (_rigidbody == null || _rigidbody.transform.position.y > FallHeight)
             return;
         _rigidbody.transform.position = _startPosition;
+        _rigidbody.velocity = Vector3.zero;
         _moveControl.Reset();
     }
 }

@@ -6,14 +6,14 @@ public class MissionInfoString : MonoBehaviour
 	public Image Icon;
 	public Text Text;
 
-	public void Show(string text, Sprite icon=null, Color color = default(Color))
+	public void Show(string text, Sprite icon=null, Color? color = null)
 	{
 		Text.text = text;
 		if (icon != null)
 		{
 			Icon.sprite = icon;
 			Icon.gameObject.SetActive(true);
-			Icon.color = color;
+			Icon.color = color ?? Color.white;
 		}
 		else
 		{

@@ -161,12 +161,20 @@ namespace FightUI
 			TopPanel.InstantHide();
 			TopPanel.Show();
 
-			BinocularsPanel.Init(() => { return _mechController.health; },
-				() => { return _weaponController.ShotDelay(Weapon.WeaponPlace.SpecialGun); },
-				_weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].Weapon,
-				_weaponCursors[_weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint].transform
-			);
-			BinocularsPanel.Show(false);
+			if (_weaponController.CurrentWeapons.ContainsKey(Weapon.WeaponPlace.SpecialGun))
+			{
+				BinocularsPanel.Init(() => { return _mechController.health; },
+					() => { return _weaponController.ShotDelay(Weapon.WeaponPlace.SpecialGun); },
+					_weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].Weapon,
+					_weaponCursors[_weaponController.CurrentWeapons[Weapon.WeaponPlace.SpecialGun].WeaponObject.FirePoint].transform
+				);
+				BinocularsPanel.Show(false);
+			}
+			else
+			{
+				BinocularsPanel.gameObject.SetActive(false);
+				BinocularsButton.SetActive(false);
+			}
 
 			MapActiveObject[] list = new MapActiveObject[WorldController.TankDuelistList.Count + 1];
 			list[0] = WorldController.PlayerMachine;

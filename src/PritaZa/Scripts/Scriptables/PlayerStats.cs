@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Dordevel;
 
@@ -93,7 +94,7 @@ public static class PlayerStatsCounter {
             if (stat.Value != 0) {
                 builder.Append((int)stat.Key);
                 builder.Append(delimiterChar);
-                builder.Append(stat.Value.ToString());
+                builder.Append(stat.Value.ToString(CultureInfo.InvariantCulture));
                 builder.Append(delimiterStat);
             }
         }
@@ -116,7 +117,7 @@ public static class PlayerStatsCounter {
             if (tmpData.Length < 2) {
                 continue;
             }
-            result.Add((StatType)Convert.ToInt32(tmpData[0]), Convert.ToSingle(tmpData[1]));
+            result.Add((StatType)Convert.ToInt32(tmpData[0]), Convert.ToSingle(tmpData[1].Replace(',', '.'), CultureInfo.InvariantCulture));
         }
         return result;
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Dordevel;
 
@@ -404,6 +405,7 @@ public static class BotDifficulty
         if (failed || !string.IsNullOrEmpty(www.error))
         {
             www.Dispose();
+            DestroyLoadObject();
             yield break;
         }
 
@@ -433,9 +435,9 @@ public static class BotDifficulty
                             try
                             {
                                 if (calcCoefs.ContainsKey(words[0]))
-                                    calcCoefs[words[0]] = Convert.ToSingle(words[1].Replace(',', '.'));
+                                    calcCoefs[words[0]] = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                                 else
-                                    calcCoefs.Add(words[0], Convert.ToSingle(words[1].Replace(',', '.')));
+                                    calcCoefs.Add(words[0], Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture));
                             }
                             catch (Exception e)
                             {
@@ -452,6 +454,7 @@ public static class BotDifficulty
             //nothing :D
         }
 
+        www.Dispose();
         DestroyLoadObject();
     }
 
@@ -474,7 +477,7 @@ public static class BotDifficulty
         {
             try
             {
-                chances.Add(Convert.ToSingle(words[i].Replace(',', '.')));
+                chances.Add(Convert.ToSingle(words[i].Replace(',', '.'), CultureInfo.InvariantCulture));
             }
             catch (Exception e)
             {
@@ -724,7 +727,7 @@ public static class BotDifficulty
 
     public static bool IsStarterBattle()
     {
-        return firstBattleChance != null && (int)PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon) - 1 <= firstBattleChance.Length;
+        return firstBattleChance != null && (int)PlayerStatsCounter.GetStat(PlayerStatsCounter.StatType.DeathMatchWon) < firstBattleChance.Length;
     }
 
     public static float GetBaseDifficulty()

@@ -77,8 +77,9 @@ public class ClanJoinField : MonoBehaviour
             
             query.Append("');");
 
+            var snapshot = clanSnapshot;
             DataBaseManager.ExecuteSQLCommand(new SQLCommandGetValues(query.ToString(),(column, data) =>
-                JoinClanHandler(column, data,clanSnapshot)
+                JoinClanHandler(column, data,snapshot)
             , false, 2f, "joinClan"));
             
             Debug.Log("join clan from sql done");

@@ -358,7 +358,7 @@ public class ClanWindow : AbstractScreen
         GetMyClan();
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
         instance = null;
     }
@@ -537,7 +537,11 @@ public class ClanWindow : AbstractScreen
             query.Append(EscapeSql(clanId));
             query.Append("');");
 
-            DataBaseManager.ExecuteSQLCommand(new SQLCommandGetValues(query.ToString(),GetMembersHandler, false, 2f, "getClanMembers"));
+            DataBaseManager.ExecuteSQLCommand(new SQLCommandGetValues(query.ToString(),(columns, data) =>
+            {
+                if (currentClan == null || currentClan.Id == clanId)
+                    GetMembersHandler(columns, data);
+            }, false, 2f, "getClanMembers"));
             
             Debug.Log("get clan members from sql done");
         }

@@ -32,6 +32,7 @@ public class DataBaseManager : MonoBehaviour
     {
         public SQLCommandGetValues Command;
         public Task<KeyValuePair<string[], List<string[]>>> Task;
+        public float Deadline;
     }
 
     private static DataBaseManager instance;
@@ -50,12 +51,19 @@ public class DataBaseManager : MonoBehaviour
             instance = new GameObject("DataBaseManager").AddComponent<DataBaseManager>();
             DontDestroyOnLoad(instance.gameObject);
         }
-        instance.requests.Add(new Request { Command = command, Task = Task.Run(() => Execute(command)) });
+        instance.requests.Add(new Request { Command = command, Task = Task.Run(() => Execute(command)), Deadline = Time.realtimeSinceStartup + command.Timeout });
     }
 
     //Дождаться ответов на отправленные запросы сейчас, а не в следующем кадре
     public static void CompleteRequests()
     {
+        if (instance == null)
+            return;
+        foreach (var request in instance.requests)
+        {
+            Task.WaitAny(new Task[] { request.Task }, TimeSpan.FromSeconds(request.Command.Timeout));
+            request.Deadline = 0f;
+        }
         instance.Update();
     }
 
@@ -86,18 +94,23 @@ public class DataBaseManager : MonoBehaviour
         }
     }
 
-    //Ответ приходит в следующем кадре; не дождались за Timeout - ответа нет (null)
+    //Ответ приходит в первом кадре после его получения, кадр его не ждёт; не дождались за Timeout - ответа нет (null)
     private void Update()
     {
         var current = requests.ToArray();
         requests.Clear();
         foreach (var request in current)
         {
+            if (!request.Task.IsCompleted && Time.realtimeSinceStartup < request.Deadline)
+            {
+                requests.Add(request);
+                continue;
+            }
             string[] columns = null;
             List<string[]> rows = null;
             try
             {
-                if (request.Task.Wait(TimeSpan.FromSeconds(request.Command.Timeout)))
+                if (request.Task.IsCompleted)
                 {
                     columns = request.Task.Result.Key;
                     rows = request.Task.Result.Value;

@@ -39,6 +39,7 @@ public class NameTextField : MonoBehaviour
 	[ContextMenu("Refresh Size")]
 	public void RefreshSize()
 	{
+		CheckTextComponent();
 		if (textComponent.fontSize != MaxSize)
 		{
 			textComponent.fontSize = MaxSize;

@@ -26,7 +26,7 @@ public class TutorialMessage : ElementAnimator
             MessageText.text = text;
         }
         
-        if (!string.IsNullOrEmpty(secondText) && SecondText != null)
+        if (SecondText != null)
         {
             SecondText.text = secondText;
         }

@@ -11,7 +11,7 @@ public class UpperIndicatorScore : HungarUpperIndicator
     {
         DeathmatchStatistics.OnParamChanged.AddListener((type, value) =>
         {
-            if (type == DeathmatchStatistics.StatParamType.Experience)
+            if (type == DeathmatchStatistics.StatParamType.Score)
             {
                 Refresh(PlayerInfo.Param.Experience, value);
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Dordevel;
 
@@ -29,8 +30,8 @@ public class TankParamsList : ScriptableObject
                 try
                 {
                     if (PlayerPrefs.HasKey("TankParamsListVersion") &&
-                        Convert.ToSingle(_instant.Version) <
-                        Convert.ToSingle(PlayerPrefs.GetString("TankParamsListVersion")))
+                        Convert.ToSingle(_instant.Version.Replace(',', '.'), CultureInfo.InvariantCulture) <
+                        Convert.ToSingle(PlayerPrefs.GetString("TankParamsListVersion").Replace(',', '.'), CultureInfo.InvariantCulture))
                     {
                         var secureKey = SavePrefs.SHA1("TankParamsListTankParams");
                         if (PlayerPrefs.HasKey(secureKey))
@@ -144,13 +145,15 @@ public class TankParamsList : ScriptableObject
 
         if (!request.isDone || request.error != null)
         {
-            request.Dispose();
             Debug.Log("TankParams LoadFromGD request error");
             Debug.Log(request.error);
+            request.Dispose();
+            DestroyLoadObject();
             yield break;
         }
 
         Parser(request.text);
+        request.Dispose();
     }
 
     private static void LoadFromGDSimple()
@@ -165,9 +168,9 @@ public class TankParamsList : ScriptableObject
 
         if (!request.isDone || request.error != null)
         {
-            request.Dispose();
             Debug.Log("TankParams LoadFromGD request error");
             Debug.Log(request.error);
+            request.Dispose();
             return;
         }
 
@@ -193,16 +196,18 @@ public class TankParamsList : ScriptableObject
                 }
             }
 
-            if (version == null || Convert.ToSingle(version) <= Convert.ToSingle(_instant.Version))
+            if (version == null || Convert.ToSingle(version.Replace(',', '.'), CultureInfo.InvariantCulture) <= Convert.ToSingle(_instant.Version.Replace(',', '.'), CultureInfo.InvariantCulture))
                 throw new ArgumentException("version from GD is not correct");
 
             for (var i = 0; i < lines.Length; i++)
             {
                 var words = lines[i].Split('\t');
                 if (words.Length < 1 || string.IsNullOrEmpty(words[0])) continue;
+                if (currentTankParams == null && words[0].ToLower() != "name") continue;
                 switch (words[0].ToLower())
                 {
                     case "name":
+                        currentTankParams = null;
                         for (var j = 0; j < _instant.TankParams.Length; j++)
                         {
                             if (_instant.TankParams[j].Name == words[1])
@@ -214,7 +219,7 @@ public class TankParamsList : ScriptableObject
 
                         break;
                     case "class":
-                        currentTankParams.Class = (int) Convert.ToSingle(words[1].Replace(',', '.'));
+                        currentTankParams.Class = (int) Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                         break;
                     case "price":
                         if (String.Equals(words[1], "money"))
@@ -226,7 +231,7 @@ public class TankParamsList : ScriptableObject
                             currentTankParams.Price.Type = PlayerInfo.Param.PremiumMoney;
                         }
 
-                        currentTankParams.Price.Value = Convert.ToSingle(words[2].Replace(',', '.'));
+                        currentTankParams.Price.Value = Convert.ToSingle(words[2].Replace(',', '.'), CultureInfo.InvariantCulture);
                         break;
                     case "requirements":
                         if (String.Equals(words[1], "level"))
@@ -238,14 +243,14 @@ public class TankParamsList : ScriptableObject
                             currentTankParams.Requirements.Type = RequirementType.ReqType.League;
                         }
 
-                        currentTankParams.Requirements.Value = Convert.ToSingle(words[2].Replace(',', '.'));
+                        currentTankParams.Requirements.Value = Convert.ToSingle(words[2].Replace(',', '.'), CultureInfo.InvariantCulture);
                         break;
                     case "урон, множ":
                         for (var j = 0; j < currentTankParams.Params.Length; j++)
                         {
                             if (currentTankParams.Params[j].Type == TankStat.StatType.Damage)
                             {
-                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'));
+                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             }
                         }
@@ -256,7 +261,7 @@ public class TankParamsList : ScriptableObject
                         {
                             if (currentTankParams.Params[j].Type == TankStat.StatType.ShootSpeed)
                             {
-                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'));
+                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             }
                         }
@@ -267,7 +272,7 @@ public class TankParamsList : ScriptableObject
                         {
                             if (currentTankParams.Params[j].Type == TankStat.StatType.Health)
                             {
-                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'));
+                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             }
                         }
@@ -278,7 +283,7 @@ public class TankParamsList : ScriptableObject
                         {
                             if (currentTankParams.Params[j].Type == TankStat.StatType.Speed)
                             {
-                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'));
+                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             }
                         }
@@ -289,20 +294,20 @@ public class TankParamsList : ScriptableObject
                         {
                             if (currentTankParams.Params[j].Type == TankStat.StatType.Mobility)
                             {
-                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'));
+                                currentTankParams.Params[j].Value = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                                 break;
                             }
                         }
 
                         break;
                     case "strenght":
-                        currentTankParams.Strenght = Convert.ToSingle(words[1].Replace(',', '.'));
+                        currentTankParams.Strenght = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                         break;
                     case "experience":
-                        currentTankParams.Experience = Convert.ToSingle(words[1].Replace(',', '.'));
+                        currentTankParams.Experience = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                         break;
                     case "coins":
-                        currentTankParams.Coins = Convert.ToSingle(words[1].Replace(',', '.'));
+                        currentTankParams.Coins = Convert.ToSingle(words[1].Replace(',', '.'), CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -326,6 +331,7 @@ public class TankParamsList : ScriptableObject
         }
         catch (Exception e)
         {
+            Debug.Log("TankParams Parser error: " + e.Message);
         }
 
         DestroyLoadObject();

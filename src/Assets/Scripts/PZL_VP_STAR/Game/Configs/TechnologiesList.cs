@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using Dordevel;
 
@@ -32,7 +33,7 @@ public class TechnologiesList : ScriptableObject
         try
         {
             if (PlayerPrefs.HasKey("TechnologiesListVersion") &&
-                    Convert.ToSingle(instance.Version) < Convert.ToSingle(PlayerPrefs.GetString("TechnologiesListVersion")))
+                    Convert.ToSingle(instance.Version.Replace(',', '.'), CultureInfo.InvariantCulture) < Convert.ToSingle(PlayerPrefs.GetString("TechnologiesListVersion").Replace(',', '.'), CultureInfo.InvariantCulture))
             {
                 var secureKey = SavePrefs.SHA1("TechnologiesList");
                 if (PlayerPrefs.HasKey(secureKey))
@@ -77,13 +78,15 @@ public class TechnologiesList : ScriptableObject
 
         if (!www.isDone || www.error != null)
         {
-            www.Dispose();
             Debug.Log("Technologies LoadFromGD request error");
             Debug.Log(www.error);
+            www.Dispose();
+            DestroyLoadObject();
             yield break;
         }
 
         Parser(www.text);
+        www.Dispose();
     }
 
     private static void LoadFromGDSimple()
@@ -98,9 +101,9 @@ public class TechnologiesList : ScriptableObject
 
         if (!www.isDone || www.error != null)
         {
-            www.Dispose();
             Debug.Log("Technologies LoadFromGD request error");
             Debug.Log(www.error);
+            www.Dispose();
             return;
         }
 
@@ -126,7 +129,7 @@ public class TechnologiesList : ScriptableObject
                 }
             }
 
-            if (version == null || Convert.ToSingle(version) <= Convert.ToSingle(instance.Version))
+            if (version == null || Convert.ToSingle(version.Replace(',', '.'), CultureInfo.InvariantCulture) <= Convert.ToSingle(instance.Version.Replace(',', '.'), CultureInfo.InvariantCulture))
                 throw new ArgumentException("version from GD is not correct");
             for (var i = 0; i < lines.Length; i++)
             {
@@ -242,6 +245,7 @@ public class TechnologiesList : ScriptableObject
         }
         catch (Exception e)
         {
+            Debug.Log("Technologies Parser error: " + e.Message);
         }
 
         DestroyLoadObject();
@@ -260,7 +264,7 @@ public class TechnologiesList : ScriptableObject
             }
             else
             {
-                result[i - 1] = Convert.ToSingle(row[i].Replace(',', '.'));
+                result[i - 1] = Convert.ToSingle(row[i].Replace(',', '.'), CultureInfo.InvariantCulture);
             }
         }
 
