@@ -113,7 +113,7 @@ namespace UnityEngine
                 asset.name = Path.GetFileName(path);
                 _cache[key] = asset;
             }
-            return asset ?? (_cache.TryGetValue(key, out var so2) ? so2 : null);
+            return asset ?? (_cache.TryGetValue(key, out var cachedAsset) ? cachedAsset : null);
         }
 
         private static int ReadInt(byte[] bytes, int offset)

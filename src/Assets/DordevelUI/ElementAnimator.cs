@@ -47,7 +47,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
     
     protected bool _active;
     
-    protected bool bfl;
+    protected bool _initialized;
     
     private Transform _screenMovingTransfrom;
     private RectTransform _screenMovingRectTransfrom;
@@ -67,7 +67,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             return;
         }
         
-        if (!bfl)
+        if (!_initialized)
         {
             DetectIfScreenOnCanvas();
         }
@@ -180,7 +180,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             return;
         }
         
-        if (!bfl)
+        if (!_initialized)
         {
             DetectIfScreenOnCanvas();
         }
@@ -302,11 +302,11 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 
     private void DetectIfScreenOnCanvas()
     {
-        if (bfl) return;
+        if (_initialized) return;
         gameObject.SetActive(true);
-        Canvas isScreenOnCanvas = GetComponent<Canvas>();
+        Canvas canvas = GetComponent<Canvas>();
         
-        if (isScreenOnCanvas != null)
+        if (canvas != null)
         {
             var selfTransforms = new System.Collections.Generic.List<Transform>();
             foreach (Transform tChild in transform)
@@ -344,7 +344,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
         
         InitAnimations();
         
-        bfl = true;
+        _initialized = true;
     }
 
     private void InitAnimations()
@@ -460,7 +460,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             return;
         }
         
-        if (!bfl)
+        if (!_initialized)
         {
             DetectIfScreenOnCanvas();
         }
@@ -530,7 +530,7 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
             return;
         }
         
-        if (!bfl)
+        if (!_initialized)
         {
             DetectIfScreenOnCanvas();
         }

@@ -8,8 +8,8 @@ public class DownloadRemoteParams : MonoBehaviour {
 	public void Download ()
     {
         BotDifficulty.Init();
-        var tankParamsVersion = TankParamsList.GetTank(0);
-        var techVersion = TechnologiesList.Instance.Technologies[0].Name;
+        var firstTank = TankParamsList.GetTank(0);
+        var firstTechnologyName = TechnologiesList.Instance.Technologies[0].Name;
         Debug.Log("downloaded");
 	}
 }

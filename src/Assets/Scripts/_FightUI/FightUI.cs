@@ -252,9 +252,9 @@ namespace FightUI
 
 		private void SendFpsAnalitics()
 		{
-			GameObject fPSAnalitics = new GameObject("FPSAnalitics");
-			fPSAnalitics.AddComponent<FPSAnalitics>();
-			fPSAnalitics.transform.SetParent(null);
+			GameObject fpsAnalitics = new GameObject("FPSAnalitics");
+			fpsAnalitics.AddComponent<FPSAnalitics>();
+			fpsAnalitics.transform.SetParent(null);
 		}
 
 		public void SetWeaponCursor(Transform targetTransform, Sprite sprite = null, Color color = default(Color), Weapon.WeaponPlace place = Weapon.WeaponPlace.Machinegun)

@@ -31,9 +31,9 @@ namespace FightUI
 		{
 			if (instance != null)
 				return;
-			GameObject gameObject = Instantiate(Resources.Load<GameObject>("Prefab/Game/FightUI/HitWarning"));
-			gameObject.transform.parent = FightUI.MainTransform;
-			instance = gameObject.GetComponent<HitWarning>();
+			GameObject warning = Instantiate(Resources.Load<GameObject>("Prefab/Game/FightUI/HitWarning"));
+			warning.transform.parent = FightUI.MainTransform;
+			instance = warning.GetComponent<HitWarning>();
 			instance.Init();
 		}
 

@@ -56,19 +56,19 @@ public class WindowController : MonoBehaviour
 
     public bool CloseLastPriority()
     {
-        int num = 101;
+        int minPriority = 101;
         for (int i = windows.Length - 1; i >= 0; i--)
         {
-            if ((windows[i].Active) && (windows[i].Priority < num))
-                num = windows[i].Priority;
+            if ((windows[i].Active) && (windows[i].Priority < minPriority))
+                minPriority = windows[i].Priority;
         }
 
-        if (num == 101)
+        if (minPriority == 101)
             return false;
 
         for (int i = windows.Length - 1; i >= 0; i--)
         {
-            if ((windows[i].Active) && (windows[i].Priority == num))
+            if ((windows[i].Active) && (windows[i].Priority == minPriority))
                 windows[i].Hide();
         }
         return true;

@@ -10,12 +10,12 @@ public static class AmplitudeParams
         if (initialized)
             return;
 
-        PlayerInfo.OnParamChanged.AddListener(amm);
+        PlayerInfo.OnParamChanged.AddListener(onParamChanged);
 
         initialized = true;
     }
 
-    private static UnityEngine.Events.UnityAction<PlayerInfo.Param, float> amm = delegate(PlayerInfo.Param type, float value)
+    private static UnityEngine.Events.UnityAction<PlayerInfo.Param, float> onParamChanged = delegate(PlayerInfo.Param type, float value)
     {
         switch (type)
         {

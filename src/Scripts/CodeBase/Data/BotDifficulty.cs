@@ -77,8 +77,8 @@ public static class BotDifficulty
             if (PlayerPrefs.HasKey(prefsKey))
             {
                 var val = PlayerPrefs.GetString(prefsKey);
-                var temp = SavePrefs.ConvertFromHex(val);
-                var decrVal = SavePrefs.DecryptByRijndael(temp);
+                var encryptedVal = SavePrefs.ConvertFromHex(val);
+                var decrVal = SavePrefs.DecryptByRijndael(encryptedVal);
                 calcCoefs = SavePrefs.DeserializeFromBytes<Dictionary<string, float>>(decrVal);
             }
         }
@@ -334,8 +334,8 @@ public static class BotDifficulty
             ids.Add(i);
         }
 
-        var num = (currentBots.Count + 1) / 3;
-        for (int i = 0; i < num; i++)
+        var alphaBotsCount = (currentBots.Count + 1) / 3;
+        for (int i = 0; i < alphaBotsCount; i++)
         {
             var id = ids[UnityEngine.Random.Range(0, ids.Count)];
             currentBots[id].Alpha = true;
@@ -343,7 +343,7 @@ public static class BotDifficulty
             ids.Remove(id);
         }
 
-        var secondTypesOfBotsCount = (int)(num * GetKillToDeath() / 2.5f);
+        var secondTypesOfBotsCount = (int)(alphaBotsCount * GetKillToDeath() / 2.5f);
 
         if (secondTypesOfBotsCount > ids.Count)
             secondTypesOfBotsCount = ids.Count;

@@ -8,7 +8,7 @@ public class ClanSearchField : MonoBehaviour
     
     public Event<string> OnTextUpdate = new Event<string>();
     
-    public string SearchPath => inputField.text;
+    public string SearchText => inputField.text;
 
     
     public void Show()

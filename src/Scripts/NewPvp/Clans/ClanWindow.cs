@@ -218,16 +218,16 @@ public class ClanWindow : AbstractScreen
         
         GetClans(hasClan ? 10 : -1);
 
-        RefreshClans(searchField.SearchPath);
+        RefreshClans(searchField.SearchText);
     }
 
-    private void RefreshClans(string path = null)
+    private void RefreshClans(string searchText = null)
     {
         HideRows();
 
         for (int i = 0; i < ClansList.Count; i++)
         {
-            if (!String.IsNullOrEmpty(path) && !ClansList[i].Name.ToLower().Contains(path.ToLower()))
+            if (!String.IsNullOrEmpty(searchText) && !ClansList[i].Name.ToLower().Contains(searchText.ToLower()))
             {
                 continue;
             }
@@ -456,16 +456,16 @@ public class ClanWindow : AbstractScreen
     
     private static void GetClansHandler(string[] columns, List<string[]> data, Action onGet)
     {
-        List<ClanSnapshot> players = new List<ClanSnapshot>();
+        List<ClanSnapshot> clans = new List<ClanSnapshot>();
         for (int i = 0; i < data.Count; i++)
         {
             try
             {
-                ClanSnapshot ps = new ClanSnapshot(columns, data[i]);
+                ClanSnapshot clan = new ClanSnapshot(columns, data[i]);
 
-                if (!String.IsNullOrEmpty(ps.Id) && ps.Id.StartsWith("clan"))
+                if (!String.IsNullOrEmpty(clan.Id) && clan.Id.StartsWith("clan"))
                 {
-                    players.Add(ps);
+                    clans.Add(clan);
                 }
             }
             catch (Exception)
@@ -473,9 +473,9 @@ public class ClanWindow : AbstractScreen
             }
         }
 
-        if (players.Count > 0)
+        if (clans.Count > 0)
         {
-            ClansList = players;
+            ClansList = clans;
         }
 
         if (instance != null && instance.currentType == ClanWindowType.ClansList)
