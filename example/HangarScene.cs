@@ -21,7 +21,7 @@ public static partial class HangarScene
         foreach (HungarCamera.CameraPositionType type in System.Enum.GetValues(typeof(HungarCamera.CameraPositionType)))
         {
             var point = new GameObject("Camera" + type).transform;
-            point.position = new Vector3((int)type == 1 ? 5 : 0, (int)type == 2 ? 5 : 1, -10);
+            point.position = new Vector3(type == HungarCamera.CameraPositionType.Right ? 5 : 0, type == HungarCamera.CameraPositionType.Top ? 5 : 1, -10);
             camera.Positions[(int)type] = point;
         }
         camera.transform.position = camera.Positions[0].position;

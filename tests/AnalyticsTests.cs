@@ -60,7 +60,7 @@ public class AnalyticsTests
     {
         var sent = NewPlayer(4, 450);
         HostRun.Start();
-        Assert.Equal((5, "Sergeant", (object)(Constants.AllExpToLevel(4) + 450f)), (sent["level"], sent["rank"], sent["experience"]));
+        Assert.Equal((5, "Sergeant", Constants.AllExpToLevel(4) + 450f), (sent["level"], sent["rank"], sent["experience"]));
 
         StaticData.PlayerParams.Name = "Ivan";
         StaticData.PlayerParams.Region = "ru";

@@ -111,7 +111,7 @@ public class ExperienceFuelTests
         Assert.DoesNotContain("Canvas/FuelInfoWindow", Run("wait 10; screen"));
         var output = Run("click Canvas/Fuel; wait 1; screen");
         var logged = Amplitude.Instance.Events.Last();
-        Assert.Equal(("open_fuel_window", (object)7f), (logged.Name, logged.Properties["remain"]));
+        Assert.Equal(("open_fuel_window", 7f), (logged.Name, logged.Properties["remain"]));
         Assert.Contains("Canvas/FuelInfoWindow/FuelText \"7/12\"", output);
         Assert.Matches("Canvas/FuelInfoWindow/TimeText \"09:(49|50)\"", output);
     }

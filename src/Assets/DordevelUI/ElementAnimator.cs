@@ -678,8 +678,8 @@ public class ElementAnimator : MonoBehaviour, IElementAnimator
 
                 if (_screenMovingRectTransfrom != null)
                 {
-                    _screenMovingRectTransfrom.anchoredPosition = (Vector2)(position +
-                                                                 amplitude*(Mathf.Sin(elasticTime*2*Mathf.PI)));
+                    _screenMovingRectTransfrom.anchoredPosition = position +
+                                                                 amplitude*(Mathf.Sin(elasticTime*2*Mathf.PI));
                 }
                 else
                 {

@@ -24,8 +24,6 @@ public class TechnoEquipedPopup : MonoBehaviour
 
     public void Show(Technology tech, int level)
     {
-		Weapon.WeaponType type = Weapon.WeaponType.Maingun;
-
 		TankParamsManager modifyTankParamsManager = new TankParamsManager(StaticData.PlayerParams.TankID, StaticData.Technologies[StaticData.PlayerParams.TankID]);
         int[] originTankTechnologies = new int[StaticData.Technologies[StaticData.PlayerParams.TankID].Length];
         for (int i = 0; i < originTankTechnologies.Length; i++)

@@ -18,7 +18,6 @@ public class TechnoTankParamField : MonoBehaviour
             elems = ElemsParent.GetComponentsInChildren<TechnoTankParamElem>();
         }
 
-        Weapon.WeaponType weaponType = Weapon.WeaponType.Maingun;
         TankParamsManager prevTankParams =
             new TankParamsManager(StaticData.PlayerParams.TankID, StaticData.Technologies[StaticData.PlayerParams.TankID]);
 

@@ -105,18 +105,17 @@ public class CreateClanPopup : MonoBehaviour
         if (!DataBasePing.IsOnline || !GameCenterManager.Autorized)
             return;
 
-        Action<string[], List<string[]>> onCompleteAction = CreateClanHandler;
         try
         {
-            StringBuilder commandFormat = new StringBuilder();
-            commandFormat.Append("select * from CreateClan('");
-            commandFormat.Append(EscapeSql(GameCenterManager.PlayerID));
-            commandFormat.Append("','");
-            commandFormat.Append(EscapeSql(clanName));
-            commandFormat.Append("');");
+            StringBuilder query = new StringBuilder();
+            query.Append("select * from CreateClan('");
+            query.Append(EscapeSql(GameCenterManager.PlayerID));
+            query.Append("','");
+            query.Append(EscapeSql(clanName));
+            query.Append("');");
 
             WaitPopup.Show(3);
-            DataBaseManager.ExecuteSQLCommand(new SQLCommandGetValues(commandFormat.ToString(), onCompleteAction, false, 2f, string.Empty));
+            DataBaseManager.ExecuteSQLCommand(new SQLCommandGetValues(query.ToString(), CreateClanHandler, false, 2f, string.Empty));
 
             Debug.Log("create clan from sql done");
         }
@@ -152,7 +151,7 @@ public class CreateClanPopup : MonoBehaviour
                 break;
             case "DONE":
                 Debug.Log("Leave clan was successful");
-                PlayerInfo.Add(PlayerInfo.Param.Money, -10000);
+                PlayerInfo.Add(PlayerInfo.Param.Money, -createPrice);
                 ClanWindow.GetMyClan(ClanWindow.ForceRefresh);
                 StaticHide();
                 break;

@@ -197,7 +197,7 @@ public class TechnologiesList : ScriptableObject
 
                             for (var k = 0; k < rowWords.Length && k < currentTech.TankClass[currentTankClass].Levels.Length; k++)
                             {
-                                currentTech.TankClass[currentTankClass].Levels[k].Price = (int)Convert.ToSingle(rowWords[k]);
+                                currentTech.TankClass[currentTankClass].Levels[k].Price = (int)rowWords[k];
                             }
                         }
 
@@ -210,7 +210,7 @@ public class TechnologiesList : ScriptableObject
 
                             for (var k = 0; k < rowWords.Length && k < currentTech.TankClass[currentTankClass].Levels.Length; k++)
                             {
-                                currentTech.TankClass[currentTankClass].Levels[k].DeliverySeconds = (int)Convert.ToSingle(rowWords[k]);
+                                currentTech.TankClass[currentTankClass].Levels[k].DeliverySeconds = (int)rowWords[k];
                             }
                         }
 
@@ -221,7 +221,7 @@ public class TechnologiesList : ScriptableObject
                 {
                     for (var k = 0; k < rowWords.Length && k < currentTech.TankClass[currentTankClass].Levels.Length; k++)
                     {
-                        currentTech.TankClass[currentTankClass].Levels[k].TankStats[0].Value = Convert.ToSingle(rowWords[k]);
+                        currentTech.TankClass[currentTankClass].Levels[k].TankStats[0].Value = rowWords[k];
                     }
                 }
             }
