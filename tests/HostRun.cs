@@ -18,10 +18,13 @@ public static class HostRun
             Environment.SetEnvironmentVariable("TANKS_URL_MAP", "https://docs.google.com/=http://127.0.0.1:9/;http://api.dordevel.org/=http://127.0.0.1:9/");
     }
 
-    // A new start of the program in this process: the game's start does its one-time work again.
+    // A new start of the program in this process: the game's start does its one-time work again, the database ping too (for the player signed in now).
     public static void Start()
     {
         typeof(GameStart).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        var ping = typeof(DataBasePing).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+        if (ping.GetValue(null) is DataBasePing running) UnityEngine.Object.Destroy(running.gameObject);
+        ping.SetValue(null, null);
         Host.Start();
     }
 
